@@ -1,0 +1,71 @@
+using MelvoLor.Utilities.Editor;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Kaleidoscope : MonoBehaviour
+{
+    public GameObject kaleSkin;
+
+    /// <summary>
+    /// Holds the camera mask captured when the temp mask is applied, so the view can be restored on
+    /// exit or disable.
+    /// </summary>
+    [SerializeField, ReadOnly]
+    private LayerMask defaultCulling;
+    public LayerMask tempCulling;
+
+    public List<GameObject> keyObjs = new List<GameObject>(0);
+
+    void Start()
+    {
+        kaleSkin.SetActive(false);
+    }
+    
+    private void OnTriggerEnter(Collider other)
+    {
+        if (keyObjs.Contains(other.gameObject))
+        {
+            kaleSkin.SetActive(true);
+            
+            SetTempCulling();
+        }
+    }
+    
+    private void OnTriggerExit(Collider other)
+    {
+        if (keyObjs.Contains(other.gameObject))
+        {
+            Deactivate();
+        }
+    }
+
+    void OnDisable()
+    {
+        // OnDisable can run during teardown after kaleSkin is destroyed, so the check avoids
+        // touching a missing object.
+        if (kaleSkin != null)
+        {
+            Deactivate();
+        }
+    }
+
+    private void Deactivate()
+    {
+        kaleSkin.SetActive(false);
+        
+        SetDefaultCulling();
+    }
+
+    private void SetDefaultCulling()
+    {
+       VRTKDeviceInfo.Camera.cullingMask = defaultCulling;
+    }
+
+    private void SetTempCulling()
+    {
+        // The current mask is captured on every entry, so two key objects entering in a row would
+        // capture the temp mask as the default.
+        defaultCulling = VRTKDeviceInfo.Camera.cullingMask;
+        VRTKDeviceInfo.Camera.cullingMask = tempCulling;
+    }
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class TurnIn : MonoBehaviour
+{
+
+    public GameObject turnInObj;
+    public Rigidbody turnInRb;
+    public TurnInManager turnInManager;
+
+    /// <summary>
+    /// Entry and exit change the shared count by one each, so the total tracks the objects
+    /// currently inside the zone.
+    /// </summary>
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.gameObject == turnInObj)
+        {
+            turnInManager.turnInsCollected += 1;
+        }
+    }
+
+    private void OnTriggerExit(Collider other)
+    {
+        if (other.gameObject == turnInObj)
+        {
+            turnInManager.turnInsCollected -= 1;
+        }
+    }
+}
