@@ -1,7 +1,6 @@
 using Dreamteck.Splines;
 using UnityEngine;
 using VRTK;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Extended version of SplineFollower specific for the car

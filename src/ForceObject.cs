@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Launches its rigidbody along forceVector when asked, with limits set by touchForce and

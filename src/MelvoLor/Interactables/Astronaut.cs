@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using VRTK;
 using MelvoLor.Utilities;
-using DG.Tweening;
 using MelvoLor.OrderedWaypointSystem;
 
 namespace MelvoLor.Interactables

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace VRTK.Examples
 {
-    using Valve.VR;
 
     /// <summary>
     /// Plays its animation, sound and activations on the first use only, and can then turn into a

@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace VRTK.Examples
 {
-    using Valve.VR;
     public class BabyVRTK_BabyHandChanger : VRTK_InteractableObject
     {
         public Material handColor;

@@ -3,7 +3,6 @@ using System.Collections;
 
 namespace VRTK.Examples
 {
-    using Valve.VR;
 
     /// <summary>
     /// Snap drop zone that fires the snapped object along its forward after timerLimit seconds.

@@ -1,7 +1,5 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 using System;
-using UnityEngine.EventSystems;
 using VRTK;
 
 namespace MelvoLor.OrderedWaypointSystem.ManagerModules.VRTK
