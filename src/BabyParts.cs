@@ -25,9 +25,9 @@ public class BabyParts : MonoBehaviour
     [SerializeField]
     private HandModule _RightHandModule;
     [SerializeField]
-    private VRTK.BabyVRTK_TurnAction _LeftHandTurn;
+    private VRTK.Examples.BabyVRTK_TurnAction _LeftHandTurn;
     [SerializeField]
-    private VRTK.BabyVRTK_TurnAction _RightHandTurn;
+    private VRTK.Examples.BabyVRTK_TurnAction _RightHandTurn;
     [SerializeField]
     private NewFadeHeadset _HeadsetFader;
     [SerializeField]
@@ -120,12 +120,12 @@ public class BabyParts : MonoBehaviour
         get { return Instance._RightHandModule; }
     }
 
-    static public VRTK.BabyVRTK_TurnAction LeftHandTurn
+    static public VRTK.Examples.BabyVRTK_TurnAction LeftHandTurn
     {
         get { return Instance._LeftHandTurn; }
     }
 
-    static public VRTK.BabyVRTK_TurnAction RightHandTurn
+    static public VRTK.Examples.BabyVRTK_TurnAction RightHandTurn
     {
         get { return Instance._RightHandTurn; }
     }
