@@ -758,6 +758,7 @@ public class SteamStatsAndAchievements : MonoBehaviour
             SteamUserStats.SetStat("NumLosses", m_nTotalNumLosses);
             SteamUserStats.SetStat("FeetTraveled", m_flTotalFeetTraveled);
             SteamUserStats.SetStat("MaxFeetTraveled", m_flMaxFeetTraveled);
+            m_bStoreStats = !SteamUserStats.StoreStats();
         }
 
     }

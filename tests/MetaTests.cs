@@ -1,10 +1,50 @@
 using System.IO;
+using Steamworks;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
 public class MetaTests
 {
+    [Fact]
+    public void J84_AchievementObjectActivated_SetsAndStoresItsSteamAchievement_NoneSetsNothing()
+    {
+        Host.Clear();
+        Scene.Make("SteamManager", Vector3.zero, typeof(SteamManager));
+        var stats = Scene.Make("Stats", Vector3.zero, typeof(SteamStatsAndAchievements)).GetComponent<SteamStatsAndAchievements>();
+        var stored = new System.Collections.Generic.List<string>();
+        Callback<UserAchievementStored_t>.Create(e => stored.Add(e.m_rgchAchievementName));
+        GameObject Achievement(Achievements.AchievementEnum choice)
+        {
+            var go = Scene.Make("Achievement" + choice, Vector3.zero);
+            go.SetActive(false);
+            var achievement = go.AddComponent<Achievements>();
+            achievement.statsAndAch = stats;
+            achievement.AchievementChoice = choice;
+            return go;
+        }
+        var none = Achievement(Achievements.AchievementEnum.none);
+        var trash = Achievement(Achievements.AchievementEnum.Trash1);
+        Host.Run(0.1f);
+        Assert.Contains("Received stats and achievements from Steam\n", Host.Log);
+
+        none.SetActive(true);
+        Host.Run(0.1f);
+        Assert.Contains("No achievement setup on Achievementnone (UnityEngine.GameObject)", Host.Log);
+        Assert.DoesNotContain(stats.m_Achievements, a => a.m_bAchieved);
+        Assert.Empty(stored);
+
+        trash.SetActive(true);
+        Host.Run(0.1f);
+        SteamUserStats.GetAchievement("BH_012_Trash1", out bool achieved);
+        Assert.True(achieved);
+        Assert.Equal(new[] { "BH_012_Trash1" }, stored);
+        Assert.Contains("Achievement 'BH_012_Trash1' unlocked!", Host.Log);
+        Assert.Contains("StoreStats - success", Host.Log);
+        SteamUserStats.GetAchievement("BH_013_Trash2", out achieved);
+        Assert.False(achieved);
+    }
+
     [Fact]
     public void J86_ActivityEnteredByACollider_AppendsARecordToTheLocalLog()
     {
