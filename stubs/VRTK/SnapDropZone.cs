@@ -74,18 +74,27 @@ namespace VRTK
 
         public virtual void ForceUnsnap()
         {
-            VRTK_InteractableObject script = snappedScript;
             GameObject snapped = currentSnappedObject;
+            if (Release())
+            {
+                OnObjectUnsnappedFromDropZone(SetSnapDropZoneEvent(snapped));
+            }
+        }
+
+        /// <summary>Lets go of the snapped object, giving back its parent and kinematic state.</summary>
+        bool Release()
+        {
+            VRTK_InteractableObject script = snappedScript;
             currentSnappedObject = null;
             snappedScript = null;
             if (script == null)
             {
-                return;
+                return false;
             }
             script.InteractableObjectGrabbed -= SnappedObjectGrabbed;
             script.transform.SetParent(previousParent, true);
             script.isKinematic = previousKinematic;
-            OnObjectUnsnappedFromDropZone(SetSnapDropZoneEvent(snapped));
+            return true;
         }
 
         public virtual void OnObjectSnappedToDropZone(SnapDropZoneEventArgs e)
@@ -93,8 +102,13 @@ namespace VRTK
             ObjectSnappedToDropZone?.Invoke(this, e);
         }
 
+        /// <summary>Raises the event; reporting the object that the zone holds also frees the zone.</summary>
         public virtual void OnObjectUnsnappedFromDropZone(SnapDropZoneEventArgs e)
         {
+            if (e.snappedObject != null && e.snappedObject == currentSnappedObject)
+            {
+                Release();
+            }
             ObjectUnsnappedFromDropZone?.Invoke(this, e);
         }
 
