@@ -148,10 +148,35 @@ namespace UnityEngine
                 if (GetComponent(req.m_Type0) == null)
                     AddComponent(req.m_Type0 == typeof(Collider) ? typeof(BoxCollider) : req.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
+            if (c is MonoBehaviour) InitSerialized(c, 0);
             c.go = this;
             components.Add(c);
             if (activeInHierarchy) c.Activated(true);
             return c;
+        }
+
+        static bool Serialized(FieldInfo f) =>
+            !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+
+        /// <summary>As the engine's serializer does: serialized strings, arrays, lists and plain serializable classes are never null.</summary>
+        static void InitSerialized(object o, int depth)
+        {
+            for (Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    Type ft = f.FieldType;
+                    if (!Serialized(f) || f.GetValue(o) != null) continue;
+                    if (ft == typeof(string)) f.SetValue(o, "");
+                    else if (ft.IsArray) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(ft));
+                    else if (depth < 7 && ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false)
+                        && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                    {
+                        object v = Activator.CreateInstance(ft, true);
+                        InitSerialized(v, depth + 1);
+                        f.SetValue(o, v);
+                    }
+                }
         }
 
         static void CheckType(Type t)
@@ -252,7 +277,7 @@ namespace UnityEngine
         {
             for (Type t = src.GetType(); t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+                    if (Serialized(f))
                         f.SetValue(dst, CloneValue(f.GetValue(src), map));
         }
 
