@@ -136,6 +136,9 @@ namespace Steamworks
             }
         }
 
+        // The player opens or closes the Steam overlay (the client's part).
+        public static void SetOverlay(bool active) => pending.Add(new GameOverlayActivated_t { m_bActive = (byte)(active ? 1 : 0) });
+
         internal static ulong GameID => (ulong)new CGameID(new AppId_t(AppId));
 
         // Like the real client, every call made before Init fails loudly.

@@ -14,15 +14,15 @@ namespace UnityEngine
 
     public sealed partial class AudioSource : Behaviour
     {
-        double startedAt;
-        bool playing, paused;
+        [NonSerialized] double startedAt;
+        [NonSerialized] bool playing, paused;
         public AudioClip clip { get; set; }
         public float pitch { get; set; } = 1;
         public float volume { get; set; } = 1;
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
         /// <summary>Every clip started by Play or PlayOneShot, in order.</summary>
-        public readonly List<AudioClip> Played = new List<AudioClip>();
+        [NonSerialized] public readonly List<AudioClip> Played = new List<AudioClip>();
         public bool isPlaying => playing && !paused && clip != null && isActiveAndEnabled
             && (loop || Host.Now < startedAt + clip.length / Math.Max(Math.Abs(pitch), 0.01f));
         public void Play()
@@ -53,8 +53,8 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed { get; set; } = 1;
         /// <summary>The state last started by Play or CrossFade; every one is kept in Played.</summary>
-        public string CurrentState { get; private set; }
-        public readonly List<string> Played = new List<string>();
+        [field: NonSerialized] public string CurrentState { get; private set; }
+        [NonSerialized] public readonly List<string> Played = new List<string>();
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { CurrentState = stateName; Played.Add(stateName); }
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(stateName);
         public void SetFloat(string name, float value) => parameters[name] = value;
@@ -76,7 +76,7 @@ namespace UnityEngine
     public sealed partial class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-        public string CurrentClip { get; private set; }
+        [field: NonSerialized] public string CurrentClip { get; private set; }
         public bool isPlaying => CurrentClip != null;
         public AnimationState this[string name] =>
             states.TryGetValue(name, out AnimationState s) ? s : states[name] = new AnimationState { name = name };
@@ -87,9 +87,9 @@ namespace UnityEngine
     public sealed partial class ParticleSystem : Component
     {
         bool emitting = true;
-        public bool isPlaying { get; private set; }
+        [field: NonSerialized] public bool isPlaying { get; private set; }
         public bool playOnAwake { get; set; } = true;
-        public int PlayCount { get; private set; }
+        [field: NonSerialized] public int PlayCount { get; private set; }
         public EmissionModule emission => new EmissionModule(this);
         public void Play() => Play(true);
         public void Play(bool withChildren)
@@ -241,7 +241,7 @@ namespace UnityEngine.Video
     public sealed partial class VideoPlayer : Behaviour
     {
         public VideoClip clip { get; set; }
-        public bool isPlaying { get; private set; }
+        [field: NonSerialized] public bool isPlaying { get; private set; }
         public void Play() { if (clip != null) isPlaying = true; }
         public void Stop() => isPlaying = false;
     }

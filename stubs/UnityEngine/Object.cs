@@ -277,7 +277,7 @@ namespace UnityEngine
         {
             for (Type t = src.GetType(); t != null && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (Serialized(f))
+                    if (f.DeclaringType != typeof(MonoBehaviour) && (Serialized(f) || (f.DeclaringType.Assembly == typeof(Object).Assembly && !f.IsNotSerialized)))
                         f.SetValue(dst, CloneValue(f.GetValue(src), map));
         }
 
@@ -331,8 +331,8 @@ namespace UnityEngine
             if (destroyed) return;
             if (wasActive) Activated(false);
             OnRemoved();
-            destroyed = true;
             if (!(this is Transform)) go.components.Remove(this);
+            destroyed = true;
         }
         internal virtual void OnRemoved() { }
 
