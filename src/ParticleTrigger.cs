@@ -26,6 +26,7 @@ public class ParticleTrigger : MonoBehaviour {
                 canActivate = false;
 
             StartCoroutine(UpdateParticles(true));
+            PlayAudio();
 
             for(int i = 0; i < toggleObjects.Length; i++) {
                 // Each object flips relative to its own current state, so objects that start in

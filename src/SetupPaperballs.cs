@@ -6,7 +6,7 @@ public class SetupPaperballs : MonoBehaviour
 	// Start is called before the first frame update
 	void Start()
 	{
-
+		Init();
 	}
 	void Init()
 	{

@@ -60,8 +60,7 @@ namespace VRTK.Examples
                     achievment.SetActive(true);
                 }
             }
-
-            if (achievment != null)
+            else if (achievment != null)
             {
                 achievment.SetActive(true);
             }
