@@ -246,8 +246,8 @@ namespace VRTK.Examples
         }
 
         /// <summary>
-        /// Picks the drop clip with the same random or cycling rule as grab audio, using its own
-        /// index so grab and drop sequences advance separately.
+        /// Plays a drop clip, picked with the same random or cycling rule as grab audio and at a
+        /// random pitch, using its own index so grab and drop sequences advance separately.
         /// </summary>
         void PlayDropAudio()
         {
@@ -264,6 +264,8 @@ namespace VRTK.Examples
                     _currentClip2 = 0;
                 }
             }
+            audioSource.pitch = UnityEngine.Random.Range(minPitch, maxPitch);
+            audioSource.Play();
         }
 
         /// <summary>
