@@ -76,7 +76,7 @@ public class BunnyEvil : MonoBehaviour
 				move.velocity = new Vector3(0, -0.5f, 0);
 				
 			}
-			else if(this.transform.position.x < hero.transform.position.x - 0.01f)
+			else if(this.transform.position.x < hero.transform.position.x - 0.1f)
 			{
 				move.velocity = new Vector3(0.5f, 0, 0);
 				

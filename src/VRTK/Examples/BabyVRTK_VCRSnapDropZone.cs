@@ -35,7 +35,7 @@ namespace VRTK.Examples
             snapObj = GetCurrentSnappedObject().gameObject;				
             meshRenderer = snapObj.GetComponent<MeshRenderer>();								
 						
-			tempTapeMaterial = snapObj.GetComponent<Material>();
+			tempTapeMaterial = snapObj.GetComponent<Renderer>().material;
 			vCRTape = snapObj.GetComponent<VCRTape>();
 			interactableObject = snapObj.GetComponent<VRTK_InteractableObject>();
 			// The snapped object must carry a VCRTape, or the reads below throw.
