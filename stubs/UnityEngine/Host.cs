@@ -308,7 +308,6 @@ namespace UnityEngine
     {
         internal static bool inFixedStep;
         public static float time => (float)(inFixedStep ? Host.FixedNow : Host.Now);
-        public static float fixedTime => (float)Host.FixedNow;
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; internal set; }

@@ -216,9 +216,6 @@ namespace UnityEngine
             Host.Objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         public static GameObject FindGameObjectWithTag(string tag) =>
             Host.Objects.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Host.Objects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
         internal override void DestroyNow()
         {

@@ -34,8 +34,6 @@ namespace UnityEngine
         }
         public Vector3 position { get => transform.position; set => transform.position = value; }
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-        public void MovePosition(Vector3 p) => position = p;
-        public void MoveRotation(Quaternion r) => rotation = r;
 
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
@@ -49,7 +47,6 @@ namespace UnityEngine
                 default: velocity += force; break;
             }
         }
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
         public void AddTorque(Vector3 torque) => AddTorque(torque, ForceMode.Force);
         public void AddTorque(Vector3 torque, ForceMode mode)
         {
@@ -71,7 +68,6 @@ namespace UnityEngine
         }
         public void Sleep() { sleeping = true; velocity = angularVelocity = Vector3.zero; }
         public void WakeUp() => sleeping = false;
-        public bool IsSleeping() => sleeping;
 
         internal void Integrate(float dt)
         {
