@@ -45,41 +45,12 @@ public class InteractionTests
 
     static void Near(Vector3 expected, Vector3 actual) => Assert.True(expected == actual, expected + " != " + actual);
 
-    /// <summary>The rig with the baby's body, crawl hands and turn actions in BabyParts; both second buttons set the crawl height.</summary>
+    /// <summary>The baby rig with its crawl height measured so that the play area stays at floor height.</summary>
     static (GameObject head, GameObject left, GameObject right) Baby(VRTK_DeviceFinder.Headsets headset = VRTK_DeviceFinder.Headsets.Vive)
     {
-        var rig = Scene.Rig(headset);
-        var baby = Off("Baby");
-        var crawl = baby.AddComponent<Crawling>();
-        baby.AddComponent<NavMeshAgent>();
-        Scene.Set(crawl, "babyHeadHeightOffset", 0.96f);
-        var stand = baby.AddComponent<StandUp>();
-        var dash = baby.AddComponent<DashBack>();
-        var adjust = baby.AddComponent<HeightAdjust>();
-        stand.controllLeft = dash.eventsLeft = adjust.controllLeft = rig.left.GetComponent<VRTK_ControllerEvents>();
-        stand.controllRight = dash.eventsRight = adjust.controllRight = rig.right.GetComponent<VRTK_ControllerEvents>();
-        dash.crawling = crawl;
-        HandModule Hand(GameObject controller, bool left)
-        {
-            var h = new GameObject("Crawl" + controller.name).AddComponent<HandModule>();
-            Scene.Set(h, "isLeftHand", left);
-            Scene.Set(h, "realHand", controller.transform);
-            Scene.Set(h, "grabActionScript", controller.GetComponent<VRTK_InteractGrab>());
-            Scene.Set(h, "visual", new GameObject("HandVisual"));
-            return h;
-        }
-        var parts = baby.AddComponent<BabyParts>();
-        foreach (var (field, value) in new (string, object)[] { ("_VRTKRoot", rig.head.transform.parent), ("_CrawlComponent", crawl),
-            ("_StandComponent", stand), ("_DashBackComponent", dash), ("_LeftHandModule", Hand(rig.left, true)), ("_RightHandModule", Hand(rig.right, false)),
-            ("_LeftHandTurn", rig.left.AddComponent<BabyVRTK_TurnAction>()), ("_RightHandTurn", rig.right.AddComponent<BabyVRTK_TurnAction>()) })
-            Scene.Set(parts, field, value);
-        baby.SetActive(true);
-        foreach (bool down in new[] { true, false })
-        {
-            Scene.Press(rig.left, B.ButtonTwoPress, down);
-            Scene.Press(rig.right, B.ButtonTwoPress, down);
-            Host.Frame();
-        }
+        var rig = Scene.Baby(headset);
+        Scene.Set(BabyParts.CrawlComponent, "babyHeadHeightOffset", 0.48f);
+        Scene.Calibrate(rig);
         return rig;
     }
 

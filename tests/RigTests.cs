@@ -12,72 +12,6 @@ using B = VRTK.VRTK_ControllerEvents.ButtonAlias;
 
 public class RigTests
 {
-    /// <summary>
-    /// The baby rig on Scene.Rig as the game holds it: the body on its agent with Crawling, StandUp, DashBack and
-    /// HeightAdjust, a hand module per controller, turn actions, the fader, BabyParts, a Floor. The player kneels.
-    /// </summary>
-    static (GameObject head, GameObject left, GameObject right) Baby(Heads headset = Heads.Vive, Pads pads = Pads.SteamVR_ViveWand)
-    {
-        var rig = Scene.Rig(headset, pads);
-        rig.head.transform.localPosition = new Vector3(0, 0.6f, 0);
-        rig.left.transform.localPosition = new Vector3(-0.25f, 0.4f, 0.3f);
-        rig.right.transform.localPosition = new Vector3(0.25f, 0.4f, 0.3f);
-        var floor = Scene.Make("Floor", new Vector3(0, -0.5f, 0), typeof(BoxCollider));
-        floor.tag = "Floor";
-        floor.GetComponent<BoxCollider>().size = new Vector3(20, 1, 20);
-        var babyRoot = Scene.Make("BabyRoot", Vector3.zero).transform;
-        var body = Scene.Make("Body", Vector3.zero, typeof(NavMeshAgent));
-        body.transform.SetParent(babyRoot);
-        body.SetActive(false);
-        var crawl = Scene.Set(Scene.Set(Scene.Set(body.AddComponent<Crawling>(), "babyRootObject", babyRoot), "babyHeadHeightOffset", 0.5f), "floorMask", (LayerMask)1);
-        VRTK_ControllerEvents l = rig.left.GetComponent<VRTK_ControllerEvents>(), r = rig.right.GetComponent<VRTK_ControllerEvents>();
-        var stand = body.AddComponent<StandUp>();
-        stand.controllLeft = stand.eventsLeft = l;
-        stand.controllRight = stand.eventsRight = r;
-        var dash = body.AddComponent<DashBack>();
-        dash.crawling = crawl;
-        dash.eventsLeft = l;
-        dash.eventsRight = r;
-        var height = body.AddComponent<HeightAdjust>();
-        height.controllLeft = l;
-        height.controllRight = r;
-        var quad = Scene.Make("FadeQuad", rig.head.transform.position, typeof(MeshRenderer));
-        quad.transform.SetParent(rig.head.transform);
-        var fader = rig.head.AddComponent<NewFadeHeadset>();
-        fader.fadeRenderer = quad.GetComponent<MeshRenderer>();
-        fader.fadeRenderer.sharedMaterial = new Material((Shader)null) { name = "Fade" };
-        HandModule Hand(GameObject controller, bool left)
-        {
-            var module = Scene.Make(left ? "LeftHand" : "RightHand", controller.transform.position, typeof(HandModule)).GetComponent<HandModule>();
-            module.transform.SetParent(babyRoot);
-            var visual = Scene.Make("Visual", module.transform.position, typeof(MeshRenderer));
-            visual.transform.SetParent(module.transform);
-            return Scene.Set(Scene.Set(Scene.Set(Scene.Set(module, "isLeftHand", left), "grabActionScript", controller.GetComponent<VRTK_InteractGrab>()),
-                "realHand", controller.transform), "visual", visual);
-        }
-        var parts = Scene.Make("BabyParts", Vector3.zero);
-        parts.SetActive(false);
-        var babyParts = parts.AddComponent<BabyParts>();
-        object[] fields = { "_VRTKRoot", rig.head.transform.parent, "_CrawlComponent", crawl, "_StandComponent", stand, "_DashBackComponent", dash,
-            "_LeftHandModule", Hand(rig.left, true), "_RightHandModule", Hand(rig.right, false), "_LeftHandTurn", rig.left.AddComponent<BabyVRTK_TurnAction>(),
-            "_RightHandTurn", rig.right.AddComponent<BabyVRTK_TurnAction>(), "_HeadsetFader", fader, "_HeightAdjustComponent", height };
-        for (int i = 0; i < fields.Length; i += 2)
-            Scene.Set(babyParts, (string)fields[i], fields[i + 1]);
-        parts.SetActive(true);
-        body.SetActive(true);
-        return rig;
-    }
-
-    /// <summary>The player holds both second buttons for a frame: the crawl height is measured.</summary>
-    static void Calibrate((GameObject head, GameObject left, GameObject right) rig)
-    {
-        Host.Frame();
-        Scene.Press(rig.left, B.ButtonTwoPress);
-        Scene.Press(rig.right, B.ButtonTwoPress);
-        Host.Frame();
-        Scene.Press(rig.left, B.ButtonTwoPress, false);
-        Scene.Press(rig.right, B.ButtonTwoPress, false);
-    }
 
     /// <summary>Puts the hand on the floor in front and pulls it back 0.05 a frame.</summary>
     static void Stroke(GameObject hand, int frames)
@@ -137,7 +71,7 @@ public class RigTests
     public void J01_BabyParts_HandsOutTheRigParts_AndRestartsEatParticlesAndSounds()
     {
         Host.Clear();
-        var rig = Baby();
+        var rig = Scene.Baby();
         GameObject red = Scene.Make("EP_red", Vector3.zero, typeof(ParticleSystem)), bubble = Scene.Make("EP_bubble", Vector3.zero, typeof(ParticleSystem));
         var source = Scene.Make("EatSound", Vector3.zero, typeof(AudioSource)).GetComponent<AudioSource>();
         Scene.Set(Scene.Set(Scene.Set(BabyParts.Instance, "EP_red", red), "EP_bubble", bubble), "eatSoundSource", source);
@@ -198,11 +132,11 @@ public class RigTests
     public void J03_Crawling_HandPulledBackAlongTheFloor_MovesBodyAndRootForwardAtBabyHeight()
     {
         Host.Clear();
-        var rig = Baby();
+        var rig = Scene.Baby();
         var crawl = BabyParts.CrawlComponent;
         Stroke(rig.right, 2);
         Assert.Equal(Vector3.zero, crawl.transform.position);
-        Calibrate(rig);
+        Scene.Calibrate(rig);
         Assert.Equal(0.62f, rig.head.transform.position.y, 3);
         Assert.Equal(0f, crawl.FloorY);
 
@@ -218,9 +152,9 @@ public class RigTests
     public void J04_HandModule_PinsALowHandToTheFloor_AndTurnsItsPullBackIntoCrawlDelta()
     {
         Host.Clear();
-        var rig = Baby();
+        var rig = Scene.Baby();
         HandModule left = BabyParts.LeftHandModule, right = BabyParts.RightHandModule;
-        Calibrate(rig);
+        Scene.Calibrate(rig);
         Near(rig.left.transform.position, left.transform.position);
         Assert.False(left.HandColliding);
 
@@ -243,9 +177,9 @@ public class RigTests
     public void J05_DashBack_TouchpadPushedDown_DashesTheBodyBackOncePerPress()
     {
         Host.Clear();
-        var rig = Baby();
+        var rig = Scene.Baby();
         var crawl = BabyParts.CrawlComponent;
-        Calibrate(rig);
+        Scene.Calibrate(rig);
         Scene.Press(rig.left, B.TouchpadPress, true, new Vector2(0, -0.5f));
         Assert.False(crawl.isDashing);
         Scene.Press(rig.left, B.TouchpadPress, false);
@@ -267,9 +201,9 @@ public class RigTests
     public void J06_StandUp_TouchpadPushedUp_RaisesTheRootUntilReleased()
     {
         Host.Clear();
-        var rig = Baby();
+        var rig = Scene.Baby();
         var crawl = BabyParts.CrawlComponent;
-        Calibrate(rig);
+        Scene.Calibrate(rig);
         float y = BabyParts.VRTKRoot.position.y;
         Scene.Press(rig.left, B.TouchpadPress, true, new Vector2(0, 0.5f));
         Assert.False(crawl.isStanding);
@@ -289,7 +223,7 @@ public class RigTests
     public void J07_TurnAction_SwipesTurnThePlayAreaAboutTheHead45DegreesEach()
     {
         Host.Clear();
-        var rig = Baby();
+        var rig = Scene.Baby();
         rig.head.transform.localPosition = new Vector3(0.3f, 0.6f, 0);
         Host.Frame();
         Assert.Equal(2, Host.Log.Count(l => l == "controller event component not defined. attempting to find."));
@@ -310,7 +244,7 @@ public class RigTests
     public void J08_HeightAdjust_BothSecondButtonsHeld_RecalibratesCrawlHeightEveryFrame()
     {
         Host.Clear();
-        var rig = Baby();
+        var rig = Scene.Baby();
         var crawl = BabyParts.CrawlComponent;
         Host.Frame();
         Scene.Press(rig.left, B.ButtonTwoPress);
@@ -334,7 +268,7 @@ public class RigTests
     public void J09_HeadsetSpecificStart_OnARift_PutsTheHeadOnTheStartMark_AndLocksHeightAdjust()
     {
         Host.Clear();
-        var rig = Baby(Heads.OculusRift, Pads.Oculus_OculusTouch);
+        var rig = Scene.Baby(Heads.OculusRift, Pads.Oculus_OculusTouch);
         rig.head.transform.localPosition = new Vector3(0.2f, 0.6f, -0.1f);
         rig.head.transform.localRotation = Quaternion.Euler(0, 30, 0);
         var mark = Scene.Make("OculusHeadStart", new Vector3(2, 0.5f, 3));
@@ -353,7 +287,7 @@ public class RigTests
     public void J10_StartRattle_Used_FadesTeleportsToTheMark_SkinsHands_AndStartsTheGame()
     {
         Host.Clear();
-        var rig = Baby();
+        var rig = Scene.Baby();
         var rattle = Rattle();
         Host.Run(0.1f);
         Assert.False(BabyParts.LeftHandTurn.enabled || BabyParts.RightHandTurn.enabled || BabyParts.HeightAdjustComponent.enabled);
@@ -388,7 +322,7 @@ public class RigTests
     public void J11_CrawlTutorial_ShownInFrontOfTheHeadAtTheStart_PlaysOnceThePlayerHasMoved()
     {
         Host.Clear();
-        var rig = Baby(Heads.Vive, Pads.SteamVR_OculusTouch);
+        var rig = Scene.Baby(Heads.Vive, Pads.SteamVR_OculusTouch);
         var rattle = Rattle();
         var tutorial = Object.FindObjectOfType<CrawlTutorial>();
         var model = Scene.Make("TutorialController", Vector3.zero, typeof(MeshRenderer));
@@ -513,7 +447,7 @@ public class RigTests
     public void J15_HandChanger_TouchRecoloursBothHandsAndSwapsThePhoto_WhichStays()
     {
         Host.Clear();
-        var rig = Baby();
+        var rig = Scene.Baby();
         var frame = Scene.Make("FamilyFrame", new Vector3(2, 1, 2), typeof(MeshFilter)).GetComponent<MeshFilter>();
         Renderer left = BabyParts.LeftHandModule.GetComponentInChildren<Renderer>(), right = BabyParts.RightHandModule.GetComponentInChildren<Renderer>();
         BabyVRTK_BabyHandChanger Changer(string skin, float x)
@@ -543,9 +477,9 @@ public class RigTests
     public void Crawl_TwoHandsAverage_ALiftedHandStopsAtOnce_AHandBelowTheFloorStopsAfterTheDelay()
     {
         Host.Clear();
-        var rig = Baby();
+        var rig = Scene.Baby();
         var crawl = BabyParts.CrawlComponent;
-        Calibrate(rig);
+        Scene.Calibrate(rig);
         Stroke(rig.left, 0);
         Stroke(rig.right, 0);
         float z = crawl.transform.position.z;
@@ -569,9 +503,9 @@ public class RigTests
     public void Crawl_LockedByForceStand_IgnoresDashAndTouchpad_AndLeavesHandsUnpinned()
     {
         Host.Clear();
-        var rig = Baby();
+        var rig = Scene.Baby();
         var crawl = BabyParts.CrawlComponent;
-        Calibrate(rig);
+        Scene.Calibrate(rig);
         float y = BabyParts.VRTKRoot.position.y;
         var chair = Toy<VRTK_InteractableObject>("HighChair", new Vector3(0, 1, 1));
         Scene.Set(chair.AddComponent<ForceStand>(), "interactable", chair.GetComponent<VRTK_InteractableObject>());
@@ -595,7 +529,7 @@ public class RigTests
     public void Crawl_FloorYKept_WhenTheRayHitsAnUntaggedOrMaskedObjectOrNothing()
     {
         Host.Clear();
-        var rig = Baby();
+        var rig = Scene.Baby();
         var crawl = BabyParts.CrawlComponent;
         void Box(string name, float x, float top, string tag, int layer)
         {
@@ -606,11 +540,11 @@ public class RigTests
         Box("Rug", 12, -0.2f, "Untagged", 0);
         Box("HiddenStep", 15, -0.1f, "Floor", 2);
         Box("Step", -12, -0.3f, "Floor", 0);
-        Calibrate(rig);
+        Scene.Calibrate(rig);
         foreach (var (x, floorY) in new[] { (12f, 0f), (15f, 0f), (18f, 0f), (-12f, -0.3f) })
         {
             rig.head.transform.localPosition = new Vector3(x, 0.6f, 0);
-            Calibrate(rig);
+            Scene.Calibrate(rig);
             Assert.Equal(x, crawl.transform.position.x, 3);
             Assert.Equal(floorY, crawl.FloorY, 4);
         }
@@ -620,9 +554,9 @@ public class RigTests
     public void OculusSticks_DashOncePerPush_StandOnlyWhileHeldUp_PressesIgnored()
     {
         Host.Clear();
-        var rig = Baby(Heads.OculusRiftCV1, Pads.Oculus_OculusTouch);
+        var rig = Scene.Baby(Heads.OculusRiftCV1, Pads.Oculus_OculusTouch);
         var crawl = BabyParts.CrawlComponent;
-        Calibrate(rig);
+        Scene.Calibrate(rig);
         Scene.Press(rig.right, B.TouchpadPress, true, new Vector2(0, 0.9f));
         Scene.Press(rig.left, B.TouchpadPress, true, new Vector2(0, -0.9f));
         Assert.False(crawl.isStanding || crawl.isDashing);
@@ -645,7 +579,7 @@ public class RigTests
     public void Turning_OculusStickTurnsOncePerPush_AndQueuesAtMostTwoSteps()
     {
         Host.Clear();
-        var rig = Baby(Heads.OculusRiftCV1, Pads.Oculus_OculusTouch);
+        var rig = Scene.Baby(Heads.OculusRiftCV1, Pads.Oculus_OculusTouch);
         Host.Frame();
         foreach (float x in new[] { 0.9f, 0.95f, 0.2f, 0.9f, 0.1f, 0.6f, 0.3f })
             Axis(rig.right, x, 0);
@@ -662,7 +596,7 @@ public class RigTests
     public void Turning_ViveEdgePressTurns45_LegacyEdgeRotationTurns90_AndATurnWithoutEventsFails()
     {
         Host.Clear();
-        var rig = Baby();
+        var rig = Scene.Baby();
         var edge = System.Enum.ToObject(typeof(BabyVRTK_TurnAction).GetNestedType("ControlType", System.Reflection.BindingFlags.NonPublic), 1);
         Scene.Set(BabyParts.LeftHandTurn, "viveControllerAction", edge);
         var legacy = Scene.Make("Rotation", Vector3.zero);
@@ -755,7 +689,7 @@ public class RigTests
     public void HandModule_CrawlDisablesAreCountedPerHand_AndTheVisualHidesWhileHolding()
     {
         Host.Clear();
-        var rig = Baby();
+        var rig = Scene.Baby();
         HandModule left = BabyParts.LeftHandModule, right = BabyParts.RightHandModule;
         GameObject Pickup(string name, float x, bool both)
         {
