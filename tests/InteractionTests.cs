@@ -28,7 +28,11 @@ public class InteractionTests
         Scene.Press(hand, B.GripPress);
     }
 
-    static void Drop(GameObject hand) => Scene.Press(hand, B.GripPress, false);
+    static void Drop(GameObject hand)
+    {
+        Host.Frame();
+        Scene.Press(hand, B.GripPress, false);
+    }
 
     static void Use(GameObject hand)
     {
@@ -243,7 +247,7 @@ public class InteractionTests
         Assert.True(toy.audioSource.isPlaying);
         Drop(rig.right);
         Host.Run(0.1f);
-        Assert.Equal(5, VRTK_ControllerHaptics.Pulses.Count);
+        Assert.Equal(6, VRTK_ControllerHaptics.Pulses.Count);
         Assert.False(toy.audioSource.isPlaying);
     }
 

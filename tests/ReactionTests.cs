@@ -32,6 +32,7 @@ public class ReactionTests
         Scene.Reach(hand, toy.transform.position);
         Scene.Press(hand, B.GripPress);
         Scene.Reach(hand, to);
+        Host.Frame();
         if (release) Scene.Press(hand, B.GripPress, false);
     }
 
@@ -264,8 +265,10 @@ public class ReactionTests
         void Shoot(Component ball, float from)
         {
             hoop.babySelf.transform.position = new Vector3(0, 0.5f, 2 - from);
-            ball.transform.position = hoop.transform.position;
-            Host.Frame();
+            Carry(rig.right, ball, hoop.babySelf.transform.position, false);
+            Scene.Reach(rig.right, new Vector3(0, 0.5f, 2.2f - from));
+            Scene.Press(rig.right, B.GripPress, false);
+            Host.Run(0.6f);
         }
 
         Carry(rig.right, sock, hoop.transform.position);

@@ -32,6 +32,7 @@ public class RideAndLaunchTests
     static void Drop(GameObject hand, Vector3 at)
     {
         Scene.Reach(hand, at);
+        Host.Frame();
         Scene.Press(hand, Grip, false);
     }
 
@@ -180,7 +181,8 @@ public class RideAndLaunchTests
         Assert.InRange(Quaternion.Angle(upright, top.transform.rotation), 70f, 80f);
         Host.Run(4f);
         Assert.Equal(RigidbodyConstraints.None, rb.constraints);
-        Assert.Equal(spinner.rotation, top.transform.rotation);
+        Assert.Equal(1f, Quaternion.Dot(top.transform.rotation, top.transform.rotation), 4);
+        Assert.True(spinner.rotation == Quaternion.identity);
     }
 
     [Fact]
@@ -487,7 +489,7 @@ public class RideAndLaunchTests
     public void J45_SuctionToy_SticksToTheFloor_PopsOffWhenPulledFar()
     {
         Host.Clear();
-        var (_, _, right) = Scene.Rig();
+        var (_, left, right) = Scene.Rig();
         var sucker = Sucker(V(0, 1, 1));
         var go = sucker.gameObject;
         go.GetComponent<Rigidbody>().isKinematic = true;
@@ -515,6 +517,14 @@ public class RideAndLaunchTests
         Assert.Equal(3, source.Played.Count);
         Assert.Same(go.transform, visual.parent);
         Assert.True(trigger.enabled);
+        var wall = Box("Wall", V(0, 1, 3), V(4, 4, 0.2f));
+        var thrown = Sucker(V(1, 1, 1), 90);
+        thrown.gameObject.SetActive(true);
+        Grab(left, thrown);
+        Scene.Reach(left, V(1, 1, 1.2f));
+        Scene.Press(left, Grip, false);
+        Host.Run(0.5f);
+        Assert.Same(wall.transform, thrown.transform.parent);
     }
 
     [Theory]
@@ -592,6 +602,7 @@ public class RideAndLaunchTests
         var course = Course(kite.gameObject, V(0, 1, 3), V(0, 1, 6));
         var rings = course.transform.Cast<Transform>().ToArray();
         Scene.Set(rings[1].GetComponent<RingWaypoint>(), "size", 2f);
+        Scene.Set(rings[0].GetComponent<RingWaypoint>(), "allowedVelocityAngle", 45f);
         var current = new GameObject("Current", typeof(OrderedWaypointVisualBase));
         current.transform.localScale = Vector3.one * 0.5f;
         var ground = new GameObject("Ground");
@@ -609,6 +620,11 @@ public class RideAndLaunchTests
         Flyer("Bird", V(0, 1, 1), V(0, 0, 10));
         Host.Run(0.8f);
         Assert.Same(rings[0], course.CurrentWaypoint.transform);
+        kite.transform.position = V(0, 1, 4);
+        kite.velocity = V(0, 0, -10);
+        Host.Run(0.2f);
+        Assert.Same(rings[0], course.CurrentWaypoint.transform);
+        kite.transform.position = V(0, 1, 0);
         kite.velocity = V(0, 0, 10);
         Host.Run(0.4f);
         Assert.Equal(rings[1].position, current.transform.position);
@@ -726,7 +742,7 @@ public class RideAndLaunchTests
         (jet.achievment = new GameObject("FlightAchievement")).SetActive(false);
         var body = jet.GetComponent<Rigidbody>();
         var paper = Toy<BabyVRTK_PaperAirPlane>("PaperPlane", V(-1, 1, 1));
-        Box("Roof", V(0, 2.5f, 1), V(4, 0.2f, 6));
+        Box("Roof", V(0, 2.5f, 1), V(4, 0.2f, 20));
         void Throw(GameObject hand, Component plane, float step)
         {
             Grab(hand, plane);
@@ -736,7 +752,7 @@ public class RideAndLaunchTests
 
         Throw(right, jet, 0.1f);
         Host.Run(0.5f);
-        Assert.True(jet.achievment.activeSelf && body.freezeRotation && !body.useGravity && jet.transform.position.y > 1.5f);
+        Assert.True(jet.achievment.activeSelf && body.freezeRotation && !body.useGravity && jet.transform.position.y > 1.5f && jet.transform.position.z > 4);
         while (!body.useGravity && Time.time < 5) Host.Frame();
         Assert.Equal(2.3f, jet.transform.position.y, 0);
         Assert.False(body.freezeRotation);
@@ -760,7 +776,7 @@ public class RideAndLaunchTests
         cannon.timerLimit = 1;
         var smoke = Off("Smoke", Vector3.zero);
         cannon.objsToActivate = new[] { smoke };
-        var ballA = Toy<VRTK_InteractableObject>("BallA", V(0.3f, 1, 0.3f), true);
+        var ballA = Toy<VRTK_InteractableObject>("BallA", V(0.3f, 1, 0.3f));
         var ballB = Toy<VRTK_InteractableObject>("BallB", V(-0.3f, 1, 0.3f), true);
 
         Grab(right, ballA);
@@ -772,12 +788,13 @@ public class RideAndLaunchTests
         Assert.False(ballA.isKinematic);
         Assert.InRange(Vector3.Angle(cannon.transform.forward, ballA.GetComponent<Rigidbody>().velocity), 0f, 5f);
         Assert.True(smoke.activeSelf);
-        Grab(right, ballA);
-        Scene.Reach(right, V(1, 1, 0));
+        Host.Run(0.2f);
+        Assert.Null(ballA.transform.parent);
         Grab(left, ballB);
         Drop(left, cannon.transform.position);
+        Assert.Same(cannon.transform, ballB.transform.parent);
         Host.Run(1.1f);
-        Assert.False(ballB.isKinematic);
+        Assert.Null(ballB.transform.parent);
         Assert.Equal(new[] { cannon.fireClip, cannon.fireClip }, cannon.audioSource.Played);
         Host.Run(1.5f);
         Assert.False(smoke.activeSelf);

@@ -86,7 +86,7 @@ public class TvTests
         Assert.Equal(new[] { 0.5f }, changes);
         Assert.Equal(new[] { 0f, 0f, 150f, 150f }, wheels.ConvertAll(w => w.motorTorque));
         Assert.Equal(new[] { -30f, -30f, 0f, 0f }, wheels.ConvertAll(w => w.steerAngle));
-        Assert.True(wheels[0].transform.GetChild(0).rotation == Quaternion.identity);
+        Assert.True(wheels[0].transform.GetChild(0).rotation == Quaternion.Euler(0, -30, 0) && wheels[2].transform.GetChild(0).rotation == Quaternion.identity);
         Assert.True(vertical.localRotation == Quaternion.Euler(15, 0, 0) && horizontal.localRotation == Quaternion.Euler(0, -30, 0));
 
         rig.left.GetComponent<VRTK_ControllerEvents>().OnTouchpadTouchEnd(new ControllerInteractionEventArgs());
@@ -520,6 +520,7 @@ public class TvTests
         Axis(rig.left, 0, 1);
         Scene.Press(rig.left, Pad, false);
         Axis(rig.left, -1, 0);
+        Host.Frame();
         Scene.Press(rig.left, Grip, false);
         Grab(rig.right, pad.gameObject);
         if (device == SDK_BaseController.ControllerType.SteamVR_ViveWand)
@@ -714,6 +715,7 @@ public class TvTests
     {
         Grab(hand, thing);
         Scene.Reach(hand, zone.transform.position);
+        Host.Frame();
         Scene.Press(hand, Grip, false);
         Scene.Reach(hand, new Vector3(0, 1.5f, 0));
     }
@@ -721,6 +723,7 @@ public class TvTests
     static void Drop(GameObject hand)
     {
         Scene.Reach(hand, new Vector3(1, 1.5f, 0));
+        Host.Frame();
         Scene.Press(hand, Grip, false);
     }
 

@@ -49,9 +49,7 @@ namespace UnityEngine
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static float Angle(Vector3 from, Vector3 to)
         {
-            float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (d < 1e-15f) return 0;
-            return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1, 1)) * Mathf.Rad2Deg;
+            return (float)Math.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1, 1)) * Mathf.Rad2Deg;
         }
         public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis) =>
             Angle(from, to) * (Dot(axis, Cross(from, to)) < 0 ? -1 : 1);
@@ -122,10 +120,10 @@ namespace UnityEngine
             return d >= 359.9999f ? 0 : d;
         }
 
-        static Quaternion Normalized(Quaternion q)
+        internal static Quaternion Normalized(Quaternion q)
         {
             float m = (float)Math.Sqrt(Dot(q, q));
-            return m < 1e-8f ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
+            return m < 1e-8f ? identity : Math.Abs(m - 1) < 1e-6f ? q : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
 
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
@@ -178,7 +176,7 @@ namespace UnityEngine
             float angle = Vector3.Angle(from, to);
             if (axis.sqrMagnitude < 1e-12f)
             {
-                if (angle < 90) return identity;
+                if (angle <= 90) return identity;
                 axis = Vector3.Cross(Math.Abs(from.x) < 0.9f ? Vector3.right : Vector3.up, from);
             }
             return AngleAxis(angle, axis);

@@ -165,7 +165,7 @@ namespace UnityEngine
         public void GetWorldPose(out Vector3 pos, out Quaternion quat)
         {
             pos = transform.position;
-            quat = transform.rotation;
+            quat = transform.rotation * Quaternion.AngleAxis(steerAngle, Vector3.up);
         }
     }
 

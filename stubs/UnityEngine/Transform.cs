@@ -11,7 +11,8 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentTransform;
         public Vector3 localPosition { get; set; }
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        Quaternion localRotationValue = Quaternion.identity;
+        public Quaternion localRotation { get => localRotationValue; set => localRotationValue = Quaternion.Normalized(value); }
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public Transform parent { get => parentTransform; set => SetParent(value, true); }
@@ -65,7 +66,7 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get => parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
-            set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
+            set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * Quaternion.Normalized(value);
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }

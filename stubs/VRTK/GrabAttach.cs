@@ -19,6 +19,7 @@ namespace VRTK.GrabAttachMechanics
 
         Transform previousParent;
         bool previousKinematic;
+        VRTK_InteractGrab grabbingController;
 
         protected virtual void Awake()
         {
@@ -39,6 +40,7 @@ namespace VRTK.GrabAttachMechanics
             grabbedObjectScript = script;
             controllerAttachPoint = givenControllerAttachPoint;
             grabbedSnapHandle = VRTK_DeviceFinder.IsControllerLeftHand(grabbingObject) ? leftSnapHandle : rightSnapHandle;
+            grabbingController = grabbingObject != null ? grabbingObject.GetComponent<VRTK_InteractGrab>() : null;
             previousParent = grabbedObject.transform.parent;
             previousKinematic = script.isKinematic;
             return true;
@@ -50,9 +52,10 @@ namespace VRTK.GrabAttachMechanics
             grabbedObjectScript = null;
             grabbedSnapHandle = null;
             controllerAttachPoint = null;
+            grabbingController = null;
         }
 
-        /// <summary>Gives the object back its parent and kinematic state from before the grab.</summary>
+        /// <summary>Gives the object back its parent and kinematic state from before the grab; with the flag it takes the grabbing controller's velocity.</summary>
         protected virtual void ReleaseObject(bool applyGrabbingObjectVelocity)
         {
             if (grabbedObject == null)
@@ -61,6 +64,11 @@ namespace VRTK.GrabAttachMechanics
             }
             grabbedObject.transform.SetParent(previousParent, true);
             grabbedObjectScript.isKinematic = previousKinematic;
+            Rigidbody body = grabbedObject.GetComponent<Rigidbody>();
+            if (applyGrabbingObjectVelocity && body != null && grabbingController != null)
+            {
+                body.velocity = grabbingController.velocity;
+            }
         }
     }
 

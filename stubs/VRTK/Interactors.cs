@@ -126,9 +126,13 @@ namespace VRTK
 
         GameObject grabbedObject;
         VRTK_ControllerEvents subscribed;
+        Vector3 lastPosition;
+        /// <summary>The controller's motion over the last frame, per second.</summary>
+        internal Vector3 velocity;
 
         protected virtual void OnEnable()
         {
+            lastPosition = transform.position;
             Resolve();
             subscribed = controllerEvents;
             if (subscribed != null)
@@ -148,6 +152,11 @@ namespace VRTK
 
         protected virtual void Update()
         {
+            if (Time.deltaTime > 0)
+            {
+                velocity = (transform.position - lastPosition) / Time.deltaTime;
+            }
+            lastPosition = transform.position;
             VRTK_InteractableObject held = Held();
             if (held != null && held.secondaryGrabber == this && held.SecondaryGrabAction() != null)
             {

@@ -14,7 +14,7 @@ namespace VRTK
     /// <summary>
     /// An interactable let go of while its colliders overlap the zone's colliders snaps: it
     /// becomes a kinematic child of the zone at the zone's position and rotation, until
-    /// ForceUnsnap or a hand grabs it out. The zone hears of each release from the grabbing hand,
+    /// ForceUnsnap, a hand grabs it out or it leaves the zone. The zone hears of each release from the grabbing hand,
     /// so subclasses may declare their own Update or trigger messages.
     /// </summary>
     public class VRTK_SnapDropZone : MonoBehaviour
@@ -126,6 +126,15 @@ namespace VRTK
         protected virtual SnapDropZoneEventArgs SetSnapDropZoneEvent(GameObject interactableObject)
         {
             return new SnapDropZoneEventArgs { snappedObject = interactableObject };
+        }
+
+        /// <summary>A snapped object that leaves the zone without being held is unsnapped.</summary>
+        protected virtual void OnTriggerExit(Collider collider)
+        {
+            if (snappedScript != null && !snappedScript.IsGrabbed() && collider.GetComponentInParent<VRTK_InteractableObject>() == snappedScript)
+            {
+                ForceUnsnap();
+            }
         }
 
         /// <summary>Called when a hand lets go of the object: the first empty enabled zone it overlaps takes it.</summary>
