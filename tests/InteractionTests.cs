@@ -193,6 +193,18 @@ public class InteractionTests
         Assert.Equal("Rattle_Drop", toy.GetComponent<Animator>().CurrentState);
         Assert.Equal(new[] { grabClip, dropClip }, toy.audioSource.Played);
         Assert.True(toy.audioSource.isPlaying);
+
+        toy.releaseGrabOverrideButton = B.TouchpadPress;
+        Grab(rig.right, toy);
+        Scene.Press(rig.right, B.TouchpadPress);
+        Scene.Press(rig.right, B.TouchpadPress, false);
+        Grab(rig.left, toy);
+        Scene.Press(rig.right, B.TouchpadPress);
+        Scene.Press(rig.right, B.TouchpadPress, false);
+        Assert.Same(rig.left, toy.GetGrabbingObject());
+        Scene.Press(rig.left, B.TouchpadPress);
+        Scene.Press(rig.left, B.TouchpadPress, false);
+        Assert.False(toy.IsGrabbed());
     }
 
     [Fact]

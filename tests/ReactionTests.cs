@@ -217,6 +217,10 @@ public class ReactionTests
         Assert.False(a.GetComponent<Collider>().isTrigger || a.parentBrokeRb.isKinematic);
         Assert.True(a.grabingScript.isGrabbable);
         Assert.False(b.parentBrokeRend.enabled);
+        var rig = Scene.Rig();
+        Scene.Reach(rig.right, a.transform.position);
+        Scene.Press(rig.right, B.GripPress);
+        Assert.True(a.grabingScript.IsGrabbed());
     }
 
     [Fact]

@@ -631,7 +631,7 @@ public class RideAndLaunchTests
         Assert.Equal(V(1, 1, 0.5f), current.transform.localScale);
         Assert.False(next.activeSelf);
         Host.Run(0.4f);
-        Assert.Equal("next start reached reached success end reset", log());
+        Assert.Equal("next start reached next reached success end reset", log());
         Assert.False(course.IsActive || current.activeSelf);
     }
 
@@ -657,7 +657,7 @@ public class RideAndLaunchTests
 
         arena.SetActive(true);
         Host.Run(1f);
-        Assert.Equal("WaypointStarted Started WaypointReached WaypointReached Succeeded Ended Reset", string.Join(" ", log));
+        Assert.Equal("WaypointStarted Started WaypointReached WaypointStarted WaypointReached Succeeded Ended Reset", string.Join(" ", log));
         Assert.Equal(2, source.Played.Count);
         Assert.True(source.volume == 0.5f && source.pitch >= 0.8f && source.pitch <= 1);
         Assert.Null(stray.GetComponent<OrderedWaypointManagerModule>());
@@ -680,9 +680,9 @@ public class RideAndLaunchTests
         Host.Run(0.3f);
         Assert.Equal("1", clock.GetComponent<TextMesh>().text);
         Host.Run(0.9f);
-        Assert.Equal("next start reached", log());
+        Assert.Equal("next start reached next", log());
         Host.Run(0.5f);
-        Assert.Equal("next start reached fail end reset", log());
+        Assert.Equal("next start reached next fail end reset", log());
         Assert.Null(broken.GetComponent<OrderedWaypointTimerTextMesh>());
     }
 
@@ -705,6 +705,19 @@ public class RideAndLaunchTests
     }
 
     [Fact]
+    public void J49_Rules_PerPointLimit_ACourseWithEveryLegInTimeSucceeds()
+    {
+        Host.Clear();
+        var course = Course(Flyer("Kite", V(0, 1, 0), V(0, 0, 1)).gameObject, V(0, 1, 1), V(0, 1, 1.8f));
+        Scene.Set(course, "activeOnEnable", true);
+        Scene.Set(course.transform.parent.gameObject.AddComponent<OrderedWaypointPerPointTimeLimit>(), "timeLimit", 1f);
+        var log = Listen(course);
+        course.transform.parent.gameObject.SetActive(true);
+        Host.Run(2f);
+        Assert.Equal("next start reached next reached success end reset", log());
+    }
+
+    [Fact]
     public void J50_GrabStartsTheCourse_UseRestartsIt()
     {
         Host.Clear();
@@ -723,13 +736,13 @@ public class RideAndLaunchTests
         arena.SetActive(true);
 
         Grab(right, ballA);
-        Assert.Equal("start", log());
+        Assert.Equal("next start", log());
         Grab(left, ballB);
-        Assert.Equal("start", log());
+        Assert.Equal("next start", log());
         Scene.Press(right, Grip, false);
         Scene.Reach(right, horn.transform.position);
         Scene.Press(right, Trig);
-        Assert.Equal("start end reset start", log());
+        Assert.Equal("next start end reset next start", log());
     }
 
     [Fact]

@@ -456,14 +456,14 @@ public class TvTests
         game.screenToggleSpeed = 0.5f;
         var blank = Prop("BlankDisk", new Vector3(-0.3f, 1, 1), typeof(FloppyDisk)).GetComponent<FloppyDisk>();
 
-        Put(rig.right, game.gameObject, pc.driveSnapDropZone);
+        Put(rig.right, game.gameObject, pc.computerSnapDropZone);
         Assert.Same(game.gameCamera, pc.rend.sharedMaterials[1]);
         Host.Run(1);
         Assert.Equal(new Vector2(0.5f, 0), face.computerFaceMaterial.GetTextureOffset("_MainTex"));
         Host.Run(0.5f);
         Assert.Equal(Vector2.zero, face.computerFaceMaterial.GetTextureOffset("_MainTex"));
 
-        Put(rig.right, blank.gameObject, pc.computerSnapDropZone);
+        Put(rig.right, blank.gameObject, pc.driveSnapDropZone);
         Assert.Same(pc.loading, pc.rend.sharedMaterials[1]);
         Assert.Same(game.gameCamera, blank.gameCamera);
         Assert.Same(face, blank.screenToggle);
@@ -472,6 +472,9 @@ public class TvTests
         Assert.Same(game.gameCamera, pc.rend.sharedMaterials[1]);
         Grab(rig.right, game.gameObject);
         Assert.Same(pc.glass, pc.rend.sharedMaterials[1]);
+        Grab(rig.left, blank.gameObject);
+        Put(rig.right, game.gameObject, pc.computerSnapDropZone);
+        Assert.Same(game.gameCamera, pc.rend.sharedMaterials[1]);
     }
 
     [Fact]

@@ -131,6 +131,12 @@ namespace VRTK
             Add(givenButton, startEvent, callbackMethod);
         }
 
+        /// <summary>Removes the callback from the button's press (startEvent) or release event.</summary>
+        public virtual void UnsubscribeToButtonAliasEvent(ButtonAlias givenButton, bool startEvent, ControllerInteractionEventHandler callbackMethod)
+        {
+            Remove(givenButton, startEvent, callbackMethod);
+        }
+
         void Button(ButtonAlias button, ref bool state, bool down, ControllerInteractionEventArgs e)
         {
             state = down;

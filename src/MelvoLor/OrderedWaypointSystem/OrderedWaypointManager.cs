@@ -289,14 +289,13 @@ namespace MelvoLor.OrderedWaypointSystem
                 {
                     nextWaypointVisual.SetActive(false);
                 }
-                return;
             }
             else if (_nextWaypoint >= waypoints.Length && loop == true)
             {
                 _nextWaypoint = 0;
             }
 
-            if (nextWaypointVisual != null)
+            if (nextWaypointVisual != null && _nextWaypoint < waypoints.Length)
             {
                 var nextWaypoint = waypoints[_nextWaypoint];
                 nextWaypointVisual.SetActive(true);

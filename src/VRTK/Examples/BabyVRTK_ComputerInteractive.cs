@@ -121,8 +121,8 @@ namespace VRTK.Examples
         }
 
         /// <summary>
-        /// Shows the loading material for loadTime seconds, then always shows slot 2's camera,
-        /// whichever slot triggered the load.
+        /// Shows the loading material for loadTime seconds, then always shows the camera of slot
+        /// 2's disk, which holds the game after the copy, whichever slot triggered the load.
         /// </summary>
         public IEnumerator Loading()
         {
@@ -133,7 +133,7 @@ namespace VRTK.Examples
             yield return new WaitForSeconds(loadTime);
 
             tempMats = rend.materials;
-            tempMats[1] = driveSnapDropZone.diskCamera;
+            tempMats[1] = driveSnapDropZone.floppyDisk.gameCamera;
             rend.materials = tempMats;
 
         }

@@ -46,13 +46,13 @@ namespace VRTK.Examples
         public override void OnObjectUnsnappedFromDropZone(SnapDropZoneEventArgs e)
         {
             base.OnObjectUnsnappedFromDropZone(e);
-            // Uses the disk stored at snap time, so the game or empty distinction matches what was
-            // reported on entry.
-            if (floppyDisk.gameCamera != null)
+            // Uses diskCamera, set at snap time only for a game disk, so the game or empty
+            // distinction matches what was reported on entry.
+            if (diskCamera != null)
             {
                 computerInteractive.DiskOut(whichSnap);
             }
-            else if (floppyDisk.gameCamera == null)
+            else if (diskCamera == null)
             {
                 computerInteractive.EmptyDiskOut(whichSnap);
             }

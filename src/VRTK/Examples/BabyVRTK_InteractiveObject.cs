@@ -151,6 +151,10 @@ namespace VRTK.Examples
         public override void Ungrabbed(VRTK_InteractGrab previousGrabbingObject = null)
         {
             base.Ungrabbed(previousGrabbingObject);
+            if (releaseGrabOverrideButton != VRTK_ControllerEvents.ButtonAlias.Undefined)
+            {
+                previousGrabbingObject.controllerEvents.UnsubscribeToButtonAliasEvent(releaseGrabOverrideButton, false, ReleaseOverride);
+            }
             if(dropAchievment != null){
                  dropAchievment.SetActive(true);
             }

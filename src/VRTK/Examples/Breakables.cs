@@ -146,7 +146,7 @@ namespace VRTK.Examples
             grabingScript.touchHighlightColor.g = .922f;
             grabingScript.touchHighlightColor.r = .922f;
             grabingScript.isGrabbable = true;
-            // The grab component stays disabled after reset; only isGrabbable is restored.
+            grabingScript.enabled = true;
             parentBroke.GetComponent<Collider>().isTrigger = false;
             parentBrokeRend.enabled = true;
             parentBrokeRb.useGravity = true;
