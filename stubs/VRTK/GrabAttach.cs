@@ -19,7 +19,6 @@ namespace VRTK.GrabAttachMechanics
 
         Transform previousParent;
         bool previousKinematic;
-        VRTK_InteractGrab grabbingController;
 
         protected virtual void Awake()
         {
@@ -40,7 +39,6 @@ namespace VRTK.GrabAttachMechanics
             grabbedObjectScript = script;
             controllerAttachPoint = givenControllerAttachPoint;
             grabbedSnapHandle = VRTK_DeviceFinder.IsControllerLeftHand(grabbingObject) ? leftSnapHandle : rightSnapHandle;
-            grabbingController = grabbingObject != null ? grabbingObject.GetComponent<VRTK_InteractGrab>() : null;
             previousParent = grabbedObject.transform.parent;
             previousKinematic = script.isKinematic;
             return true;
@@ -52,7 +50,6 @@ namespace VRTK.GrabAttachMechanics
             grabbedObjectScript = null;
             grabbedSnapHandle = null;
             controllerAttachPoint = null;
-            grabbingController = null;
         }
 
         /// <summary>Gives the object back its parent and kinematic state from before the grab; with the flag it takes the grabbing controller's velocity.</summary>
@@ -65,9 +62,9 @@ namespace VRTK.GrabAttachMechanics
             grabbedObject.transform.SetParent(previousParent, true);
             grabbedObjectScript.isKinematic = previousKinematic;
             Rigidbody body = grabbedObject.GetComponent<Rigidbody>();
-            if (applyGrabbingObjectVelocity && body != null && grabbingController != null)
+            if (applyGrabbingObjectVelocity && body != null && grabbedObjectScript.primaryGrabber != null)
             {
-                body.velocity = grabbingController.velocity;
+                body.velocity = grabbedObjectScript.primaryGrabber.velocity;
             }
         }
     }
