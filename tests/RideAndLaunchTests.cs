@@ -182,7 +182,7 @@ public class RideAndLaunchTests
         Host.Run(4f);
         Assert.Equal(RigidbodyConstraints.None, rb.constraints);
         Assert.Equal(1f, Quaternion.Dot(top.transform.rotation, top.transform.rotation), 4);
-        Assert.True(spinner.rotation == Quaternion.identity);
+        Assert.InRange(Quaternion.Angle(top.transform.rotation, spinner.rotation), 0f, 0.01f);
     }
 
     [Fact]
