@@ -133,6 +133,8 @@ public class TvTests
         Assert.Null(top.CurrentState);
         Click(rig.left, Pad, 0.2f, -0.3f);
         Assert.Equal("PressButton", top.CurrentState);
+        Scene.Press(rig.left, Pad);
+        Scene.Press(rig.right, Pad);
 
         Scene.Press(rig.left, Grip, false);
         Host.Frame();
@@ -140,7 +142,8 @@ public class TvTests
         Assert.True(pivot.localRotation == Quaternion.identity && BabyParts.LeftHandModule.CrawlEnabled);
         Assert.Equal(Vector3.zero, albert.move.velocity);
         Scene.Press(rig.right, Grip, false);
-        Assert.Equal(new[] { "grabbed", "J", "j", "dropped" }, heard);
+        Assert.Equal(new[] { "grabbed", "J", "j", "J", "j", "dropped" }, heard);
+        Assert.False(notari.PrimaryButtonPressed || notari.JoystickButtonPressed);
     }
 
     [Fact]

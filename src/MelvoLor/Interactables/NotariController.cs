@@ -124,6 +124,9 @@ namespace MelvoLor.Interactables {
             // on null.
             UnbindAllEvents();
             ReleaseJoystick();
+            // A button still held when the body is dropped gets its up event, since its release
+            // is no longer heard.
+            OnPrimaryButtonRelease(this, new ControllerInteractionEventArgs());
 
             primaryHandEvents = null;
             secondaryHandEvents = null;
@@ -291,6 +294,7 @@ namespace MelvoLor.Interactables {
             joystickPivot.localRotation = Quaternion.identity;
 
             UnbindSecondaryEvents();
+            OnJoystickButtonRelease(this, new ControllerInteractionEventArgs());
 
             // Sends a zero axis only when it differs, so listeners are not told about a change
             // that did not happen.

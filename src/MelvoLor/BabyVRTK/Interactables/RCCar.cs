@@ -118,7 +118,8 @@ namespace MelvoLor.BabyVRTK.Interactables
                 //It also is more consistent with suspension than getting the collider's transform.
                 wheel.GetWorldPose(out wheelPosition, out wheelRotation);
 
-                //Assign the visual rotation to the correctly adjusted collider transform.
+                //Assign the visual position and rotation from the pose, so the wheel follows the suspension.
+                wheelRenderer.position = wheelPosition;
                 wheelRenderer.rotation = wheelRotation;
             }
         }
