@@ -154,7 +154,7 @@ public class RideAndLaunchTests
         ray.rotation = Quaternion.Euler(90 - tilt, 0, 0);
         sucker.canStick = true;
         SetAll(sucker, ("visual", Child(sucker, "Visual", Vector3.zero)), ("trigger", trigger), ("source", go.GetComponent<AudioSource>()), ("popSound", new AudioClip("pop")));
-        SetAll(sucker.defaultState, ("minimumStickSpeed", 0.5f), ("raycast", ray), ("stickAnchor", Child(sucker, "Anchor", Vector3.down * 0.1f)), ("maxStickAngle", maxAngle));
+        SetAll(sucker.defaultState, ("minimumStickSpeed", 0.05f), ("raycast", ray), ("stickAnchor", Child(sucker, "Anchor", Vector3.down * 0.1f)), ("maxStickAngle", maxAngle));
         return sucker;
     }
 
@@ -454,6 +454,10 @@ public class RideAndLaunchTests
         Scene.Press(left, Trig, false);
         Host.Run(0.5f);
         Assert.All(arrows, arrow => Assert.True(arrow.transform.parent == wall.transform && arrow.GetComponent<AudioSource>().Played.Count == 1));
+        Draw(0.6f);
+        Scene.Press(right, Grip, false);
+        Host.Frame();
+        Assert.True(BabyParts.LeftHandModule.CrawlEnabled && BabyParts.RightHandModule.CrawlEnabled);
     }
 
     [Fact]
@@ -528,11 +532,11 @@ public class RideAndLaunchTests
     }
 
     [Theory]
-    [InlineData("Untagged", true, 0.5f, 60, true)]
-    [InlineData("Untagged", true, 0.5f, 40, false)]
-    [InlineData("HandCollider", true, 0.5f, 60, false)]
-    [InlineData("Untagged", false, 0.5f, 60, false)]
-    [InlineData("Untagged", true, 5f, 60, false)]
+    [InlineData("Untagged", true, 0.05f, 60, true)]
+    [InlineData("Untagged", true, 0.05f, 40, false)]
+    [InlineData("HandCollider", true, 0.05f, 60, false)]
+    [InlineData("Untagged", false, 0.05f, 60, false)]
+    [InlineData("Untagged", true, 0.5f, 60, false)]
     public void J45_Rules_StickingNeedsSpeedANonHandSurfaceAndTheAngle(string tag, bool canStick, float minSpeed, float maxAngle, bool sticks)
     {
         Host.Clear();
@@ -543,6 +547,20 @@ public class RideAndLaunchTests
         var floor = Box("Floor", V(0, 0, 1), V(4, 0.2f, 4), tag);
         Host.Run(1f);
         Assert.Equal(sticks, sucker.transform.parent == floor.transform);
+    }
+
+    [Fact]
+    public void J45_Rules_ACarriedToySetDownSlowlyDoesNotStick()
+    {
+        Host.Clear();
+        var (_, _, right) = Scene.Rig();
+        var sucker = Sucker(V(0, 1, 1));
+        sucker.GetComponent<Rigidbody>().isKinematic = true;
+        sucker.gameObject.SetActive(true);
+        var floor = Box("Floor", V(2, 0, 1), V(1, 0.2f, 1));
+        Grab(right, sucker);
+        for (float y = 0.6f; y > 0.1f; y -= 0.01f) Scene.Reach(right, V(2, y, 1));
+        Assert.NotSame(floor.transform, sucker.transform.parent);
     }
 
     [Fact]
@@ -581,6 +599,10 @@ public class RideAndLaunchTests
         Assert.False(toy.IsGrabbed() || toy.isGrabbable || flame.activeSelf || grab.enabled);
         Assert.True(course.IsActive && BabyParts.LeftHandTurn.enabled);
         Assert.False(BabyParts.StandComponent.enabled || BabyParts.DashBackComponent.enabled || BabyParts.RightHandTurn.enabled);
+        go.SetActive(false);
+        Assert.True(BabyParts.StandComponent.enabled && BabyParts.DashBackComponent.enabled && BabyParts.RightHandTurn.enabled && grab.enabled);
+        go.SetActive(true);
+        Assert.False(BabyParts.StandComponent.enabled || BabyParts.RightHandTurn.enabled || grab.enabled);
 
         var events = right.GetComponent<VRTK_ControllerEvents>();
         events.OnTriggerAxisChanged(new ControllerInteractionEventArgs { buttonPressure = 0.5f });
@@ -633,6 +655,35 @@ public class RideAndLaunchTests
         Host.Run(0.4f);
         Assert.Equal("next start reached next reached success end reset", log());
         Assert.False(course.IsActive || current.activeSelf);
+    }
+
+    [Fact]
+    public void J47_Rules_AFlyerFarFromTheRingPlaneDoesNotHideOneCrossingIt()
+    {
+        Host.Clear();
+        var course = Course(Flyer("Kite", V(0, 1, 0), V(0, 0, 5)).gameObject, V(0, 1, 3));
+        Scene.Set(course.transform.GetChild(0).GetComponent<RingWaypoint>(), "activationDistance", 0.1f);
+        course.validObjects.Insert(0, Flyer("Bird", V(0.2f, 1, 2.7f), Vector3.zero).gameObject);
+        Scene.Set(course, "activeOnEnable", true);
+        var log = Listen(course);
+        course.transform.parent.gameObject.SetActive(true);
+        Host.Run(1f);
+        Assert.Equal("next start reached success end reset", log());
+    }
+
+    [Fact]
+    public void J47_Rules_ADisabledCourseEnds_ARestartBeginsAtTheFirstRing()
+    {
+        Host.Clear();
+        var course = Course(Flyer("Kite", V(0, 1, 0), V(0, 0, 5)).gameObject, V(0, 1, 3), V(0, 1, 9));
+        var log = Listen(course);
+        course.transform.parent.gameObject.SetActive(true);
+        course.StartWaypointSequence();
+        course.enabled = false;
+        Host.Run(1f);
+        course.enabled = true;
+        course.StartWaypointSequence();
+        Assert.Equal("next start end next start", log());
     }
 
     [Fact]
@@ -715,6 +766,22 @@ public class RideAndLaunchTests
         course.transform.parent.gameObject.SetActive(true);
         Host.Run(2f);
         Assert.Equal("next start reached next reached success end reset", log());
+    }
+
+    [Fact]
+    public void J49_Rules_ATimerDisabledAndEnabledAgainCountsOnce()
+    {
+        Host.Clear();
+        var course = Course(Flyer("Kite", V(0, 1, 0), Vector3.zero).gameObject, V(0, 1, 5));
+        var timer = course.transform.parent.gameObject.AddComponent<OrderedWaypointTimeLimit>();
+        Scene.Set(timer, "timeLimit", 1f);
+        var log = Listen(course);
+        course.transform.parent.gameObject.SetActive(true);
+        timer.enabled = false;
+        timer.enabled = true;
+        course.StartWaypointSequence();
+        Host.Run(0.8f);
+        Assert.Equal("next start", log());
     }
 
     [Fact]

@@ -76,6 +76,10 @@ namespace MelvoLor.Interactables
 				// is forced, so nothing is stopped.
 				StopCoroutine(startCoroutine);
 				startCoroutine = null;
+				if (counter != null)
+				{
+					counter.gameObject.SetActive(false);
+				}
 			}
 		}
 
@@ -267,6 +271,22 @@ namespace MelvoLor.Interactables
 				events.TriggerAxisChanged -= OnTriggerTouchStart;
 				events.TriggerTouchEnd -= OnTriggerTouchEnd;
 				events.TouchpadTouchEnd -= OnTouchpadTouchEnd;
+			}
+
+			// Disabled in flight: the player's stand, dash-back, turn and grab come back until
+			// OnEnable resumes the flight.
+			if (started)
+			{
+				UnbindEvents();
+			}
+		}
+
+		protected override void OnEnable()
+		{
+			base.OnEnable();
+			if (started)
+			{
+				BindEvents();
 			}
 		}
 

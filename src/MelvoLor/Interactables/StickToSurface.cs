@@ -127,9 +127,9 @@ namespace MelvoLor.Interactables
 
 			public override void Update()
 			{
-				// Frame displacement from the last state entry; oldPosition is never updated here,
-				// so this is distance since entering Default.
+				// Displacement over the last frame.
 				currentSpeed = (manager.transform.position - oldPosition).magnitude;
+				oldPosition = manager.transform.position;
 			}
 
 			public override void OnTriggerEnter(Collider col)

@@ -180,6 +180,8 @@ namespace MelvoLor.OrderedWaypointSystem
 
         void OnDisable()
         {
+            // Ends a running sequence, so its current waypoint no longer advances a disabled manager.
+            EndSequence(false, false);
 
             if (currentWaypointVisual != null && currentWaypointVisual.activeInHierarchy)
             {

@@ -45,9 +45,7 @@ namespace MelvoLor.OrderedWaypointSystem.Waypoints
 
                 if(Mathf.Abs(pos.z) > activationDistance)
                 {
-                    // Returning here, rather than continuing, skips any remaining tracked objects
-                    // for this step.
-                    return;
+                    continue;
                 }
 
                 if (CheckVelocity(velocity))

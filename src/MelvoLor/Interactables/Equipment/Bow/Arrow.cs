@@ -35,8 +35,7 @@ namespace MelvoLor.Interactables.Equipment.Bow
 			{
 				Debug.LogWarning("No arrow head collider defined, will try to find one.");
 				headCollider = this.GetComponent<SphereCollider>();
-				// GetComponent may also return null here.
-				if (headCollider.isTrigger)
+				if (headCollider != null && headCollider.isTrigger)
 				{
 					Debug.LogError("Autofound sphere collider used for the arrowhead is a trigger.");
 					headCollider = null;
@@ -124,7 +123,10 @@ namespace MelvoLor.Interactables.Equipment.Bow
 
 		public void ResetArrow()
 		{
-			headCollider.enabled = true;
+			if (headCollider != null)
+			{
+				headCollider.enabled = true;
+			}
 			transform.SetParent(null);
 			inFlight = true;
 			rigidBody.useGravity = true;

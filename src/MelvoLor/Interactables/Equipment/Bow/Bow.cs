@@ -89,6 +89,12 @@ namespace MelvoLor.Interactables.Equipment.Bow
 			stringHand = null;
 			UnbindEvents();
 			stringHandEvents = null;
+			// A draw ended by a drop or disable never reaches FireArrow, so crawl comes back here.
+			if (disabledCrawl)
+			{
+				BabyParts.LeftHandModule.EnableCrawl(true);
+			}
+			disabledCrawl = false;
 		}
 
 		private void BindEvents()
@@ -137,7 +143,7 @@ namespace MelvoLor.Interactables.Equipment.Bow
 			{
 				if (!disabledCrawl)
 				{
-					// Crawl is disabled once per draw and re-enabled in FireArrow.
+					// Crawl is disabled once per draw and re-enabled in FireArrow or ResetBow.
 					disabledCrawl = true;
 					BabyParts.LeftHandModule.DisableCrawl(true);
 				}
@@ -311,6 +317,7 @@ namespace MelvoLor.Interactables.Equipment.Bow
 			base.OnDisable();
 			UnbindEvents();
 			StopAllCoroutines();
+			drawStringCoroutine = null;
 			ResetBow();
 		}
 

@@ -35,11 +35,11 @@ namespace MelvoLor.OrderedWaypointSystem.ManagerModules.Timers
         }
 
         /// <summary>
-        /// Does not call base.OnDisable, so this module stays subscribed to the manager's events
-        /// after being disabled.
+        /// Stops the timer and unsubscribes from the manager's events.
         /// </summary>
         protected override void OnDisable()
         {
+            base.OnDisable();
             OnSequenceEnd();
         }
     }
