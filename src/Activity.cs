@@ -22,6 +22,7 @@ public class Activity : MonoBehaviour
 	public activityType _activityType;
 	public int requiredIterations;
 	public Collider collider;
+	private bool completed;
 
 	// Start is called before the first frame update
 	IEnumerator Start()
@@ -39,8 +40,10 @@ public class Activity : MonoBehaviour
 	}
 	public void AchievementComplete()
 	{
-		// Every call appends a new record and rewrites the file, so repeated completions add
-		// duplicate entries.
+		// Only the first call appends a record and rewrites the file, so repeated completions add
+		// no duplicate entries.
+		if (completed) { return; }
+		completed = true;
 		UserDataMangler.Instance.SaveUserAchievement(achievement_id, achievementName, achievementType, intValue);
 	}
 	private void OnTriggerEnter()
@@ -48,7 +51,7 @@ public class Activity : MonoBehaviour
 		if (_activityType == activityType.triggerEnter)
 		{
 			Debug.Log("TriggerEnter()");
+			AchievementComplete();
 		}
-		AchievementComplete();
 	}
 }

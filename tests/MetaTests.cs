@@ -165,6 +165,7 @@ public class MetaTests
         Scene.Make("UserData", new Vector3(1, 2, 3), typeof(UserDataMangler));
         Act("A1", Vector3.zero);
         Act("A2", new Vector3(0, 0, 10), true);
+        Act("A3", new Vector3(-3, 0, 0))._activityType = Activity.activityType.collisionEnter;
         Scene.Body("Ball", new Vector3(3, 0, 0), new Vector3(-10, 0, 0));
         Host.Run(2.1f);
         Assert.Contains("tryna LoadSavedUserAchievements from 0 files", Host.Log);
@@ -176,7 +177,7 @@ public class MetaTests
     }
 
     [Fact]
-    public void LocalLog_EarlierFileIsLoaded_NewAndRepeatedCompletionsAppendToIt()
+    public void LocalLog_EarlierFileIsLoaded_ANewCompletionIsAppendedOnce()
     {
         Host.Clear();
         string data = DataFolder();
@@ -189,7 +190,7 @@ public class MetaTests
         ball.velocity = new Vector3(10, 0, 0);
         Host.Run(0.5f);
         Assert.Contains("Loading User Achievement Old", Host.Log);
-        Assert.Equal(new[] { "OLD", "A1", "A1" }, Records(data).Select(r => (string)r["achievement_id"]));
+        Assert.Equal(new[] { "OLD", "A1" }, Records(data).Select(r => (string)r["achievement_id"]));
         Directory.Delete(data, true);
     }
 
