@@ -12,14 +12,16 @@ public class BlockBoxManager : MonoBehaviour
     public float timerLength;
     private float timer;
     private bool timerRunning;
+    private bool timerDone;
 
     public GameObject [] objsToActivate;
     public GameObject [] objsToDeactivate;
 
     void Update()
     {
-        // Exact comparison: the timer starts only while the count equals 6, not above it.
-        if(blocksCollected == 6)
+        // Exact comparison: the timer starts only while the count equals 6, not above it, and
+        // only once.
+        if(blocksCollected == 6 && !timerDone)
         {
             timerRunning = true;
         }
@@ -36,6 +38,7 @@ public class BlockBoxManager : MonoBehaviour
         if(timer == timerLength)
         {
             timerRunning = false;
+            timerDone = true;
             timer = 0;
             AnimEvent();
             ActivateOtherObjs();

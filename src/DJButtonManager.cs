@@ -169,6 +169,7 @@ public class DJButtonManager : MonoBehaviour
 
     IEnumerator GameOver()
     {
+        wait = true;
         failSound.Play();
         Flash();
         yield return new WaitForSeconds(failSound.clip.length);

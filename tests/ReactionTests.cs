@@ -111,6 +111,7 @@ public class ReactionTests
 
         Watch(3);
         Push((first[0] + 1) % 4);
+        Push((first[0] + 1) % 4);
         Assert.Single(m.failSound.Played);
         Host.Run(0.4f);
         Push(0);
@@ -954,8 +955,8 @@ public class ReactionTests
         }
         Assert.Equal(6, box.blocksCollected);
         Assert.Null(box.anim.CurrentState);
-        Host.Run(0.1f);
-        Assert.Equal("Box_Open", box.anim.CurrentState);
+        Host.Run(0.5f);
+        Assert.Equal(new[] { "Box_Open" }, box.anim.Played);
         Assert.True(box.objsToActivate[0].activeSelf);
         Assert.False(box.objsToDeactivate[0].activeSelf);
     }
