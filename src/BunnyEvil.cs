@@ -117,6 +117,7 @@ public class BunnyEvil : MonoBehaviour
 		 transform.position = startPos;
 		 GetComponent<SpriteRenderer>().flipY = false;
 		 hunt = false;
+		 StopCoroutine("movex");
 		 dead = false;
 	 }
 
@@ -155,6 +156,7 @@ public class BunnyEvil : MonoBehaviour
 			else
 			{
 				hunt = false;
+				StopCoroutine("movex");
 				move.velocity = new Vector3(0, 0, 0);
 			}
 		}

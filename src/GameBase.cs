@@ -59,8 +59,11 @@ public class GameBase : MonoBehaviour {
 
         gotKey = false;
 
-        // Timer, drops and gotKey go back to their Start values; score is left as it is.
+        // Timer, drops and gotKey go back to their Start values and the countdown starts again;
+        // score is left as it is.
         timer = 240;
+        CancelInvoke("timered");
+        InvokeRepeating("timered", 1.0f, 1.0f);
 
         drops = 0;
 
@@ -110,8 +113,8 @@ public class GameBase : MonoBehaviour {
     }
 
     /// <summary>
-    /// Runs once a second from Start. At 0 it cancels every invoke on this component, so a 240
-    /// countdown stops after about four minutes.
+    /// Runs once a second from Start and from RestartGame. At 0 it cancels every invoke on this
+    /// component, so a 240 countdown stops after about four minutes.
     /// </summary>
     public void timered()
     {

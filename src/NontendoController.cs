@@ -263,18 +263,20 @@ public class NontendoController : VRTK_BaseGrabAttach
     public virtual void UnbindRightEvents()
     {
         VRTK_ControllerEvents events = VRTKDeviceInfo.Right.Events;
-
-        if (VRTKDeviceInfo.IsUsingOculusTouch)
+        if (events != null)
         {
-            events.ButtonTwoPressed -= LeftButtonDown;
-            events.ButtonTwoReleased -= LeftButtonUp;
-            events.ButtonOnePressed -= RightButtonDown;
-            events.ButtonOneReleased -= RightButtonUp;
-        }
-        else
-        {
-            events.TouchpadPressed -= RightTouchpadDown;
-            events.TouchpadReleased -= RightTouchpadUp;
+            if (VRTKDeviceInfo.IsUsingOculusTouch)
+            {
+                events.ButtonTwoPressed -= LeftButtonDown;
+                events.ButtonTwoReleased -= LeftButtonUp;
+                events.ButtonOnePressed -= RightButtonDown;
+                events.ButtonOneReleased -= RightButtonUp;
+            }
+            else
+            {
+                events.TouchpadPressed -= RightTouchpadDown;
+                events.TouchpadReleased -= RightTouchpadUp;
+            }
         }
 
         if (BabyParts.RightHandTurn != null)

@@ -50,6 +50,22 @@ public class TvTests
     }
 
     [Fact]
+    public void J27_Handheld_LetGoWithTheRightControllerOff()
+    {
+        Host.Clear();
+        var rig = Scene.Rig();
+        VRTK_DeviceFinder.RegisterRig(rig.head.transform, rig.head.transform, rig.head.transform.parent, rig.left, null,
+            VRTK_DeviceFinder.Headsets.Vive, SDK_BaseController.ControllerType.SteamVR_ViveWand);
+        Baby();
+        var pad = Prop("Nontendo", new Vector3(0, 1, 1), typeof(NontendoController)).GetComponent<NontendoController>();
+        Grab(rig.left, pad.gameObject);
+        Scene.Press(rig.left, Grip, false);
+        Host.Frame();
+        Assert.Null(pad.transform.parent);
+        Assert.DoesNotContain(Host.Log, l => l.Contains("Exception"));
+    }
+
+    [Fact]
     public void J28_Remote_DrivesAndSteersCar_TiltsSticks()
     {
         Host.Clear();
@@ -171,6 +187,21 @@ public class TvTests
     }
 
     [Fact]
+    public void J30_HeroLeavesAndComesBack_BunnyTakesOneStepAtATime()
+    {
+        Host.Clear();
+        var game = Albert();
+        var bunny = Bunny(game, new Vector3(2, 0, 0));
+        Host.Run(0.1f);
+        game.albert.transform.position = new Vector3(20, 0, 0);
+        Host.Run(0.1f);
+        Assert.Equal(Vector3.zero, bunny.move.velocity);
+        game.albert.transform.position = new Vector3(0, 3, 0);
+        Host.Run(0.4f);
+        Assert.Equal(new Vector3(-0.5f, 0, 0), bunny.move.velocity);
+    }
+
+    [Fact]
     public void J31_KeyPickedUp_RoomMovesCamera_KeyOpensDoor()
     {
         Host.Clear();
@@ -262,6 +293,18 @@ public class TvTests
         Host.Frame();
         Assert.False(albert.gameObject.activeSelf || drop.gameObject.activeSelf);
         Assert.True(flower.Ending.activeSelf && game.setVictory);
+    }
+
+    [Fact]
+    public void J33_TimeRunsOut_RestartCountsDownAgain()
+    {
+        Host.Clear();
+        var game = Albert();
+        for (int i = 0; i < 245; i++) Host.Frame(1);
+        Assert.Equal("0", game.disTimer.text);
+        game.RestartGame();
+        Host.Frame(1);
+        Assert.Equal("239", game.disTimer.text);
     }
 
     [Fact]
