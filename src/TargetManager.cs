@@ -26,19 +26,19 @@ public class TargetManager : MonoBehaviour {
     }
 
     public void NextWave(int ignoreBalloonID) {
-        waveCount++;
+        waveCount = (waveCount + 1) % spawnPointParents.Length;
         SetupWave(waveCount, ignoreBalloonID);
     }
 
     /// <summary>
     /// spawnPointParents[count] must exist. GetComponentsInChildren also returns the parent's own
-    /// transform, so a parent with 3 children yields 4 points.
+    /// transform first, which is skipped, so a parent with 3 children yields 3 points.
     /// </summary>
     public void SetupWave(int count, int ignoreBalloonID = -1) {
 
         Transform[] spawnPoints = spawnPointParents[count].GetComponentsInChildren<Transform>();
 
-        for(int i = 0; i < spawnPoints.Length; i++) {
+        for(int i = 1; i < spawnPoints.Length; i++) {
 
             // Skips the balloon that was just popped. cycleCount carries over between waves, so
             // the balloons rotate.
@@ -53,7 +53,7 @@ public class TargetManager : MonoBehaviour {
             }
     
             targetBalloons[cycleCount].SetTarget(spawnPoints[i]);
-            cycleCount++;
+            cycleCount = (cycleCount + 1) % targetBalloons.Length;
         }
     }
 

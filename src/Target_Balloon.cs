@@ -23,6 +23,12 @@ public class Target_Balloon : MonoBehaviour
     /// mass.
     /// </summary>
     public float upForce = 1f;
+    private float startUpForce;
+
+    void Awake()
+    {
+        startUpForce = upForce;
+    }
 
     public void PopBalloon()
     {
@@ -86,8 +92,8 @@ public class Target_Balloon : MonoBehaviour
         stringMesh.SetActive(true);
         targetMesh.SetActive(true);
 
-        // upForce is not reset here, so after PopTarget a respawned balloon keeps the reduced
-        // lift.
+        // upForce is reset here, so after PopTarget a respawned balloon floats up again.
+        upForce = startUpForce;
         balloonPhysics.isKinematic = false;
     }
 }

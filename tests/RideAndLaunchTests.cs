@@ -361,7 +361,9 @@ public class RideAndLaunchTests
         var range = new GameObject("Range", typeof(TargetManager)).GetComponent<TargetManager>();
         var wave0 = Scene.Make("Wave0", V(0, 2, 6)).transform;
         var spot = Child(wave0, "Spot", Vector3.right);
-        range.spawnPointParents = new[] { wave0, Scene.Make("Wave1", V(3, 2, 6)).transform };
+        var wave1 = Scene.Make("Wave1", V(3, 2, 6)).transform;
+        Child(wave1, "Spot1", Vector3.right);
+        range.spawnPointParents = new[] { wave0, wave1 };
         Target_Balloon Balloon(string name, float x, bool first)
         {
             var b = Scene.Make(name, V(x, 1, 3), typeof(Rigidbody), typeof(Target_Balloon)).GetComponent<Target_Balloon>();
@@ -379,7 +381,7 @@ public class RideAndLaunchTests
                 var hit = mesh.AddComponent<Hit>();
                 hit.targetBalloon = b;
                 hit.targetManager = range;
-                hit.firstTarget = first;
+                hit.firstTarget = first && mesh == b.targetMesh;
                 if (mesh == b.targetMesh) Scene.Set(hit, "choice", System.Enum.ToObject(typeof(Hit).GetNestedType("HitType", System.Reflection.BindingFlags.NonPublic), 1));
             }
             return b;
@@ -395,13 +397,17 @@ public class RideAndLaunchTests
         Flyer("Dart0", V(0, 1, 2), V(0, 0, 10), "Projectile");
         Host.Run(0.2f);
         Assert.True(a.targetMesh.activeSelf);
-        Assert.Equal(new Vector2(0, 6), Spot(a));
-        Assert.True((b2.transform.position - spot.position).magnitude < 0.05f);
-        Flyer("Dart1", b2.balloonMesh.transform.position - Vector3.forward * 0.5f, V(0, 0, 10), "Projectile");
+        Assert.Equal(1f, a.upForce);
+        Assert.Equal(new Vector2(1, 6), Spot(a));
+        Flyer("Dart1", a.balloonMesh.transform.position - Vector3.forward * 0.5f, V(0, 0, 10), "Projectile");
         Host.Run(0.2f);
-        Assert.True(b2.balloonFX.activeSelf && !b2.balloonMesh.activeSelf);
+        Assert.True(a.balloonFX.activeSelf && !a.balloonMesh.activeSelf);
         Assert.Equal(0, range.popCount);
-        Assert.Equal(new Vector2(3, 6), Spot(a));
+        Assert.Equal(new Vector2(4, 6), Spot(b2));
+        Flyer("Dart2", b2.balloonMesh.transform.position - Vector3.forward * 0.5f, V(0, 0, 10), "Projectile");
+        Host.Run(0.2f);
+        Assert.True(a.balloonMesh.activeSelf && !b2.balloonMesh.activeSelf);
+        Assert.Equal(new Vector2(1, 6), Spot(a));
     }
 
     [Fact]
