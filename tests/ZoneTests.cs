@@ -42,15 +42,23 @@ public class ZoneTests
         Assert.True(achievement.activeSelf);
         Assert.True(manager.audioSource.isPlaying);
         Assert.False(force.activeSelf);
+        blockB.velocity = Vector3.zero;
 
         Host.Run(0.5f);
         Assert.True(force.activeSelf);
         Assert.True(manager.turnOffCol.isTrigger);
+        blockA.velocity = blockB.velocity = new Vector3(0, -10, 0);
+        Host.Run(0.2f);
         Assert.Equal(0, manager.turnInsCollected);
 
-        Host.Run(1f);
+        blockA.velocity = blockB.velocity = Vector3.zero;
+        Host.Run(0.8f);
         Assert.False(force.activeSelf);
         Assert.False(manager.turnOffCol.isTrigger);
+        blockA.velocity = blockB.velocity = new Vector3(0, 10, 0);
+        Host.Run(0.2f);
+        Assert.Equal(2, manager.turnInsCollected);
+        Assert.Equal(2, manager.audioSource.Played.Count);
     }
 
     static GameObject Hidden(string name)
