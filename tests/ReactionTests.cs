@@ -625,7 +625,12 @@ public class ReactionTests
         Visit(stove);
         Assert.True(glove.material.IsKeywordEnabled("_EMISSION"));
         Visit(stove);
-        Assert.Equal(2, stove.sfx_AudioSource.Played.Count);
+        Assert.Single(stove.sfx_AudioSource.Played);
+        var fire = Volume<OnTriggerEvent>("Fire", 0.2f);
+        fire.transform.position = new Vector3(0, 1.2f, -1);
+        fire.hurtEffect = fire.playOnce = true;
+        Scene.Reach(rig.left, fire.transform.position);
+        Assert.True(fire.hasPlayed);
     }
 
     static PullTriggerEvent Reacher((GameObject head, GameObject left, GameObject right) rig, GameObject lid, GameObject jack)

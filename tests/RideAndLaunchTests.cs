@@ -776,6 +776,20 @@ public class RideAndLaunchTests
     }
 
     [Fact]
+    public void J51_Rules_TurnedPaperPlaneFliesAlongItsNose()
+    {
+        Host.Clear();
+        var (_, _, right) = Scene.Rig();
+        var plane = Toy<BabyVRTK_PaperAirPlaneRegular>("PaperPlane", V(0, 1, 1));
+        plane.transform.rotation = Quaternion.Euler(0, 90, 0);
+        Grab(right, plane);
+        for (int i = 0; i < 3; i++) Scene.Reach(right, right.transform.position + Vector3.right * 0.1f);
+        Scene.Press(right, Grip, false);
+        Host.Run(0.5f);
+        Assert.Equal(1f, plane.transform.position.z, 2);
+    }
+
+    [Fact]
     public void J52_Cannon_FiresDroppedBallsAfterTheDelay()
     {
         Host.Clear();
@@ -792,6 +806,11 @@ public class RideAndLaunchTests
         var ballA = Toy<VRTK_InteractableObject>("BallA", V(0.3f, 1, 0.3f));
         var ballB = Toy<VRTK_InteractableObject>("BallB", V(-0.3f, 1, 0.3f), true);
 
+        Grab(right, ballA);
+        Drop(right, cannon.transform.position);
+        Grab(right, ballA);
+        Host.Run(1.1f);
+        Assert.Empty(cannon.audioSource.Played);
         Grab(right, ballA);
         Drop(right, cannon.transform.position);
         Assert.Same(cannon.transform, ballA.transform.parent);

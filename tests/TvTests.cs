@@ -433,6 +433,17 @@ public class TvTests
     }
 
     [Fact]
+    public void J36_Rules_SixMonsterCartridge_PlacesEveryMonster()
+    {
+        Host.Clear();
+        var cart = new GameObject("Cartridge").AddComponent<GameDudeCartridge>();
+        cart.monsters = new GameObject[6];
+        for (int i = 0; i < 6; i++) (cart.monsters[i] = new GameObject("Monster" + i)).SetActive(false);
+        cart.SpawnMonster();
+        Assert.All(cart.monsters, m => Assert.True(m.activeSelf));
+    }
+
+    [Fact]
     public void J37_GameDiskShows_EmptyDiskCopiedAfterLoading()
     {
         Host.Clear();
@@ -475,6 +486,17 @@ public class TvTests
         Grab(rig.left, blank.gameObject);
         Put(rig.right, game.gameObject, pc.computerSnapDropZone);
         Assert.Same(game.gameCamera, pc.rend.sharedMaterials[1]);
+
+        Grab(rig.right, game.gameObject);
+        Drop(rig.left);
+        var empty = Prop("EmptyDisk", new Vector3(0, 1, 1), typeof(FloppyDisk)).GetComponent<FloppyDisk>();
+        Put(rig.left, empty.gameObject, pc.driveSnapDropZone);
+        Put(rig.right, game.gameObject, pc.computerSnapDropZone);
+        Grab(rig.left, empty.gameObject);
+        Drop(rig.left);
+        var spare = Prop("SpareDisk", new Vector3(0, 1, 0.8f), typeof(FloppyDisk)).GetComponent<FloppyDisk>();
+        Put(rig.left, spare.gameObject, pc.driveSnapDropZone);
+        Assert.Same(game.gameCamera, spare.gameCamera);
     }
 
     [Fact]

@@ -54,6 +54,13 @@ namespace VRTK.Examples
             isItemInCannon = true;
         }
 
+        public override void OnObjectUnsnappedFromDropZone(SnapDropZoneEventArgs e)
+        {
+            base.OnObjectUnsnappedFromDropZone(e);
+            // An item taken out before the shot is not fired.
+            isItemInCannon = false;
+        }
+
         public void AddForce(Vector3 pos, float speed)
         {
             if(fireClip != null)

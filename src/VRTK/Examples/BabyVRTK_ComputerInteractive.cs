@@ -39,6 +39,7 @@ namespace VRTK.Examples
             // copied onto the empty disk in the other slot before loading.
             if(emptyIn)
             {
+                fullIn = true;
                 if(whichSnap == 1)
                 {
                     driveSnapDropZone.floppyDisk.gameCamera = computerSnapDropZone.floppyDisk.gameCamera;

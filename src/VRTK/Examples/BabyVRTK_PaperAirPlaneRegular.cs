@@ -68,7 +68,7 @@ namespace VRTK.Examples
                 }
                 if (paperPlane)
                 {
-                    base.transform.Translate(((base.transform.forward * throwForce) * 0.25f) * Time.deltaTime);
+                    base.transform.Translate(((base.transform.forward * throwForce) * 0.25f) * Time.deltaTime, Space.World);
                     Transform transforms = base.transform;
                     // transforms is the same Transform as base.transform, so LookAt already turns
                     // the plane fully toward its velocity and the Slerp below starts from that

@@ -42,8 +42,7 @@ namespace VRTK.Examples
         };
 
         /// <summary>
-        /// Extra height per monster index; there are five entries, so a sixth monster at index 5
-        /// would go out of range.
+        /// Extra height per monster index; monsters past the fifth get no extra height.
         /// </summary>
         private float[] monsterY =
         {
@@ -148,7 +147,7 @@ namespace VRTK.Examples
                             rand = UnityEngine.Random.Range(0, monsterLocations.Length);
                         }
                         Vector3 Loc = monsterLocations[rand];
-                        Loc.y += monsterY[i];
+                        Loc.y += i < monsterY.Length ? monsterY[i] : 0f;
                         monsters[i].gameObject.transform.position = Loc;
                         monsters[i].SetActive(true);
                     }

@@ -114,9 +114,13 @@ namespace VRTK.Examples
                     }
                 }
             }
-            // This branch does not check hasPlayed, so with no key objects the reactions run on
-            // every entry.
-            if (keyObjs.Count == 0)
+            // With no key objects, any entry runs the reactions under the same play-once and
+            // every-other rules.
+            if (keyObjs.Count == 0 && playEveryOther && hasPlayed)
+            {
+                StartCoroutine(ResetDelay());
+            }
+            if (keyObjs.Count == 0 && !hasPlayed)
             {
                 if (activateOther)
                 {
@@ -144,7 +148,8 @@ namespace VRTK.Examples
                     tempMats[materialLayer] = mat;
                     rend.materials = tempMats;
                 }
-                if (hurtEffect)
+                // Any collider can enter here, so only one carrying a HandState is hurt.
+                if (hurtEffect && other.GetComponent<HandState>() != null)
                 {
                     handState = other.GetComponent<HandState>();
                     HurtEffect();
