@@ -870,7 +870,7 @@ public class ReactionTests
         Assert.Equal(new Color(0, 0, 0, 0), block.touchHighlightColor);
         Assert.False(rest.inactiveObj.enabled);
         Carry(rig.right, block, new Vector3(0.5f, 1, 0.5f));
-        Assert.Equal(new Color(0.922f, 0.922f, 0.922f, 255), block.touchHighlightColor);
+        Assert.Equal(Color.white, block.touchHighlightColor);
         Assert.True(rest.inactiveObj.enabled);
     }
 

@@ -127,7 +127,7 @@ namespace VRTK.Examples
                     // prefab matters here.
                     transform.GetChild(1).gameObject.SetActive(false);
                     transform.GetChild(0).position = transform.position;
-                    transform.GetChild(0).localRotation = new Quaternion(0, 0, 0, 0);
+                    transform.GetChild(0).localRotation = Quaternion.identity;
                     transform.GetChild(0).gameObject.SetActive(true);
                     splineScript.computer = splineRegular;
                     truckStart = false;
@@ -186,9 +186,8 @@ namespace VRTK.Examples
                             // test can pass.
                             if(transform.rotation.eulerAngles.z > 5 || transform.rotation.eulerAngles.z < -5)
                             {
-                                Transform tempTrans = transform;
-                                tempTrans.rotation = Quaternion.Euler(transform.rotation.eulerAngles.x, transform.rotation.eulerAngles.y, 0);
-                                transform.rotation = Quaternion.Slerp(transform.rotation, tempTrans.rotation, Time.deltaTime * 10);
+                                Quaternion tempRotation = Quaternion.Euler(transform.rotation.eulerAngles.x, transform.rotation.eulerAngles.y, 0);
+                                transform.rotation = Quaternion.Slerp(transform.rotation, tempRotation, Time.deltaTime * 10);
                             }
                             float tiltAngle = transform.rotation.eulerAngles.x;
                             // Maps pitch into the range -180 to 180. For example, 300 becomes -60.
@@ -201,9 +200,8 @@ namespace VRTK.Examples
                             if (tiltAngle < -60 && tiltAngle > -170)
                             {
                                 hightilt = true;
-                                Transform tempTrans = transform;
-                                tempTrans.rotation = Quaternion.Euler(0, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z);
-                                transform.rotation = Quaternion.Lerp(transform.rotation, tempTrans.rotation, Time.deltaTime * 0.01f);
+                                Quaternion tempRotation = Quaternion.Euler(0, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z);
+                                transform.rotation = Quaternion.Lerp(transform.rotation, tempRotation, Time.deltaTime * 0.01f);
                             }
                             else
                             {
@@ -227,7 +225,7 @@ namespace VRTK.Examples
                     {
                         transform.GetChild(1).gameObject.SetActive(false);
                         transform.GetChild(0).position = transform.position;
-                        transform.GetChild(0).localRotation = new Quaternion(0, 0, 0, 0);
+                        transform.GetChild(0).localRotation = Quaternion.identity;
                         transform.GetChild(0).gameObject.SetActive(true);
                         splineScript.computer = splineRegular;
                         truckStart = false;
@@ -243,6 +241,8 @@ namespace VRTK.Examples
             {
                 released = false;
                 grabbed = true;
+                // A regrab cancels a floor roll armed by an earlier gentle release.
+                ready = false;
             }
         }
         public override void Ungrabbed(VRTK_InteractGrab previousGrabbingObject)

@@ -136,10 +136,10 @@ namespace VRTK.Examples
             if(turnOtherOn)
             {
                 // With turnOnDelay, otherTurnOn switches on turnOnDelayTime seconds (0.2 by
-                // default) after the grab instead of at once.
+                // default) after the grab instead of at once, unless the object is dropped first.
                 if(turnOnDelay)
                 {
-                    StartCoroutine(TurnOnDelay());
+                    StartCoroutine("TurnOnDelay");
                 }
                 else
                 {
@@ -181,6 +181,7 @@ namespace VRTK.Examples
 
             if(turnOtherOn)
             {
+               StopCoroutine("TurnOnDelay");
                otherTurnOn.SetActive(false);
             }
 

@@ -82,7 +82,7 @@ namespace VRTK.Examples
                 anim.CrossFade(unSnapanimClipString, 0);
             }
 
-            if(snapObj != null)
+            if(snapObj != null && snapObjRend != null)
             {
                 snapObjRend.enabled = true;
             }

@@ -10,6 +10,7 @@ namespace VRTK.Examples
         public SkinnedMeshRenderer inactiveObj;
         GameObject snapObj;
         VRTK_InteractableObject interactableObject;
+        Color highlightColor;
 
         //Called when an object is snapped into the drop zone.
         public override void OnObjectSnappedToDropZone(SnapDropZoneEventArgs e)
@@ -19,6 +20,7 @@ namespace VRTK.Examples
             // The snapped object must carry VRTK_InteractableObject.
             snapObj = GetCurrentSnappedObject().gameObject;
             interactableObject = snapObj.GetComponent<VRTK_InteractableObject>();
+            highlightColor = interactableObject.touchHighlightColor;
             // A zero colour makes the touch highlight invisible while the object sits in the zone.
             interactableObject.touchHighlightColor.a = 0;
             interactableObject.touchHighlightColor.b = 0;
@@ -32,12 +34,9 @@ namespace VRTK.Examples
         public override void OnObjectUnsnappedFromDropZone(SnapDropZoneEventArgs e)
         {
             base.OnObjectUnsnappedFromDropZone(e);
-            // Needs interactableObject from an earlier snap. Color channels are floats in the 0 to
-            // 1 range, so 0.922 is a light grey.
-            interactableObject.touchHighlightColor.b = 0.922f;
-            interactableObject.touchHighlightColor.g = 0.922f;
-            interactableObject.touchHighlightColor.r = 0.922f;
-            interactableObject.touchHighlightColor.a = 255;
+            // Needs interactableObject from an earlier snap; gives back the highlight colour it had
+            // before the snap.
+            interactableObject.touchHighlightColor = highlightColor;
             inactiveObj.enabled = true;
 
             snapObj = null;

@@ -30,10 +30,12 @@ namespace VRTK.Examples
 		private Vector2 oldAxis;
 		private float currentSpeed;
 		/// <summary>
-		/// angle and turnCoroutine are static, so every instance shares one pending turn.
+		/// angle, turnCoroutine and the instance running it are static, so every instance shares
+		/// one pending turn.
 		/// </summary>
 		private static float angle = 0f;
 		private static IEnumerator turnCoroutine;
+		private static BabyVRTK_TurnAction turnRunner;
 		private bool swipeLock;
 		
 		[SerializeField]
@@ -82,13 +84,12 @@ namespace VRTK.Examples
 
 		private void OnTouchpadPress(object sender, ControllerInteractionEventArgs e)
 		{
-			// On a Vive wand whose action is not TouchEdgePress, the check falls through to the
-			// Oculus setting.
+			// A Vive wand follows its own action; any other controller follows the Oculus setting.
 			if (VRTK_DeviceFinder.GetCurrentControllerType() == SDK_BaseController.ControllerType.SteamVR_ViveWand && viveControllerAction == ControlType.TouchEdgePress)
 			{
 				TouchEdgePress(e);
 			}
-			else if (oculusControllerAction == ControlType.TouchEdgePress)
+			else if (VRTK_DeviceFinder.GetCurrentControllerType() != SDK_BaseController.ControllerType.SteamVR_ViveWand && oculusControllerAction == ControlType.TouchEdgePress)
 			{
 				TouchEdgePress(e);
 			}
@@ -216,11 +217,12 @@ namespace VRTK.Examples
 
 			// Restarting the coroutine keeps a single turn running, which continues with the
 			// combined pending angle.
-			if (turnCoroutine != null)
+			if (turnRunner != null)
 			{
-				StopCoroutine(turnCoroutine);
+				turnRunner.StopCoroutine(turnCoroutine);
 			}
 			turnCoroutine = DoTurn();
+			turnRunner = this;
 			StartCoroutine(turnCoroutine);
 		}
 

@@ -26,8 +26,10 @@ namespace VRTK.Examples
             {
                 Debug.LogError("Cannot find MeshRenderer");
             }
-
-            meshrenderer.enabled = true;
+            else
+            {
+                meshrenderer.enabled = true;
+            }
 
             //Trigger next object
             if(pooledGrabbables != null && isNextGrabbable)

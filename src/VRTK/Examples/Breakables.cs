@@ -53,10 +53,8 @@ namespace VRTK.Examples
             if (counter != null)
             {
                 counter.intCounter++;
-                if (counter.intCounter == 5)
+                if (counter.intCounter == 5 && achievment != null)
                 {
-                    // If counter is set, achievment must be set too, since this branch does not
-                    // check it for null.
                     achievment.SetActive(true);
                 }
             }

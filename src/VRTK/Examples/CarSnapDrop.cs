@@ -47,7 +47,7 @@ namespace VRTK.Examples
             }
 
             //Swap the first child for the second on the truck front
-            if (checkObj.name.Equals("Prop_Toy_TruckFront") && checkObj.transform.childCount > 0)
+            if (checkObj.name.Equals("Prop_Toy_TruckFront") && checkObj.transform.childCount > 1)
             {
                 checkObj.transform.GetChild(0).gameObject.SetActive(false);
                 checkObj.transform.GetChild(1).gameObject.SetActive(true);
