@@ -626,7 +626,12 @@ public class ReactionTests
         Visit(stove);
         Assert.True(glove.material.IsKeywordEnabled("_EMISSION"));
         Visit(stove);
-        Assert.Equal(2, stove.sfx_AudioSource.Played.Count);
+        Assert.Single(stove.sfx_AudioSource.Played);
+        var fire = Volume<OnTriggerEvent>("Fire", 0.2f);
+        fire.transform.position = new Vector3(0, 1.2f, -1);
+        fire.hurtEffect = fire.playOnce = true;
+        Scene.Reach(rig.left, fire.transform.position);
+        Assert.True(fire.hasPlayed);
     }
 
     static PullTriggerEvent Reacher((GameObject head, GameObject left, GameObject right) rig, GameObject lid, GameObject jack)
@@ -866,7 +871,7 @@ public class ReactionTests
         Assert.Equal(new Color(0, 0, 0, 0), block.touchHighlightColor);
         Assert.False(rest.inactiveObj.enabled);
         Carry(rig.right, block, new Vector3(0.5f, 1, 0.5f));
-        Assert.Equal(new Color(0.922f, 0.922f, 0.922f, 255), block.touchHighlightColor);
+        Assert.Equal(Color.white, block.touchHighlightColor);
         Assert.True(rest.inactiveObj.enabled);
     }
 
