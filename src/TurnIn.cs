@@ -21,7 +21,8 @@ public class TurnIn : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        if (other.gameObject == turnInObj)
+        // An object pushed out after the count was zeroed does not take it below zero.
+        if (other.gameObject == turnInObj && turnInManager.turnInsCollected > 0)
         {
             turnInManager.turnInsCollected -= 1;
         }

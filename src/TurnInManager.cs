@@ -55,13 +55,13 @@ public class TurnInManager : MonoBehaviour {
 
     /// <summary>
     /// Turning the collider into a trigger lets objects pass through while forceObj is active.
-    /// The count is left as it is: the objects pushed out lower it as they leave, so the goal has
-    /// to be met again.
+    /// Zeroing the count means the goal has to be met again.
     /// </summary>
     public void AddForce()
     {
         turnOffCol.isTrigger = true;
         forceObj.SetActive(true);
+        turnInsCollected = 0;
         StartCoroutine(ResetWait());
 
     }
