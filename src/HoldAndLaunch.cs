@@ -64,14 +64,12 @@ public class HoldAndLaunch : MonoBehaviour
 
                 if (forceObj != null)
                 {
-                    // An object that is in includeObjs and not in ignoreObjs passes both checks
-                    // and starts two launches at once.
                     StartCoroutine(ForceDelay(forceObj));
                 }
             }
         }
         //Will hold and launch includeObjs
-        if (includeObjs != null && includeObjs.Contains(other.gameObject))
+        else if (includeObjs != null && includeObjs.Contains(other.gameObject))
         {
             // includeObjs entries are launched even when they are also in ignoreObjs.
             VRTK_InteractableObject currObj = other.GetComponent<VRTK_InteractableObject>();

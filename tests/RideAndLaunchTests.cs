@@ -842,6 +842,11 @@ public class RideAndLaunchTests
         Assert.True(ball.transform.position.z > 0.5f && ball.transform.position.y > 1.5f && duck.transform.position.y < -1);
         Host.Run(1.5f);
         Assert.False(pad.holdParticalEffect.activeSelf || pad.lanchParticalEffect.activeSelf);
+
+        var car = Toy<VRTK_InteractableObject>("Car", V(0, 1, 0));
+        pad.includeObjs.Add(car.gameObject);
+        Host.Run(2f);
+        Assert.Equal(new[] { pad.holdClip, pad.fireClip, pad.holdClip, pad.fireClip }, pad.audioSource.Played);
     }
 
     [Fact]
