@@ -7,11 +7,12 @@ public class Kaleidoscope : MonoBehaviour
     public GameObject kaleSkin;
 
     /// <summary>
-    /// Holds the camera mask captured when the temp mask is applied, so the view can be restored on
-    /// exit or disable.
+    /// Holds the camera mask captured when the temp mask is first applied, so the view can be
+    /// restored on exit or disable.
     /// </summary>
     [SerializeField, ReadOnly]
     private LayerMask defaultCulling;
+    private bool tempCullingSet;
     public LayerMask tempCulling;
 
     public List<GameObject> keyObjs = new List<GameObject>(0);
@@ -58,14 +59,14 @@ public class Kaleidoscope : MonoBehaviour
 
     private void SetDefaultCulling()
     {
-       VRTKDeviceInfo.Camera.cullingMask = defaultCulling;
+       if (tempCullingSet) VRTKDeviceInfo.Camera.cullingMask = defaultCulling;
+       tempCullingSet = false;
     }
 
     private void SetTempCulling()
     {
-        // The current mask is captured on every entry, so two key objects entering in a row would
-        // capture the temp mask as the default.
-        defaultCulling = VRTKDeviceInfo.Camera.cullingMask;
+        if (!tempCullingSet) defaultCulling = VRTKDeviceInfo.Camera.cullingMask;
+        tempCullingSet = true;
         VRTKDeviceInfo.Camera.cullingMask = tempCulling;
     }
 }

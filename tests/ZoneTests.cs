@@ -148,6 +148,9 @@ public class ZoneTests
         go.SetActive(true);
         Host.Frame();
         Assert.False(scope.kaleSkin.activeSelf);
+        go.SetActive(false);
+        Assert.Equal(-1, camera.cullingMask);
+        go.SetActive(true);
 
         Grab(rig.right, go);
         Assert.Equal(-1, camera.cullingMask);
@@ -160,6 +163,8 @@ public class ZoneTests
 
         Scene.Reach(rig.right, rig.head.transform.position);
         Assert.Equal(1 << 9, camera.cullingMask);
+        scope.keyObjs.Add(rig.left);
+        Scene.Reach(rig.left, rig.head.transform.position);
         go.SetActive(false);
         Assert.False(scope.kaleSkin.activeSelf);
         Assert.Equal(-1, camera.cullingMask);
