@@ -2,8 +2,8 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// The plane passes through the position plus centerOffset and faces transform.forward. Hits are
-/// mapped to axis values from -1 to 1 within bounds.
+/// The plane passes through the position plus centerOffset and faces transform.forward turned by
+/// rotationOffset. Hits are mapped to axis values from -1 to 1 within bounds.
 /// </summary>
 [DisallowMultipleComponent]
 //This component is designed to send Raycasts (Ray objects) from a controller and map the hit location to an arbitrary axis system.
@@ -90,8 +90,7 @@ public class RaycastInputEvents : MonoBehaviour {
         Vector3 adjForward = transform.forward;
         adjForward = Quaternion.Euler(rotationOffset) * adjForward;
 
-        // The plane uses transform.forward. adjForward is not used in it.
-        plane = new Plane(transform.forward, transform.position + centerOffset);
+        plane = new Plane(adjForward, transform.position + centerOffset);
     }
 
     /// <summary>
@@ -139,9 +138,9 @@ public class RaycastInputEvents : MonoBehaviour {
         //Hit so get the point from the raycast
         Vector3 hitLocal = ray.GetPoint(distance);
         Vector3 pos = hitLocal - (transform.position + centerOffset);
-        // Rotates the offset by the transform's rotation and then rotationOffset, giving
+        // Turns the offset back by rotationOffset and then the transform's rotation, giving
         // panel-space x and y.
-        pos = transform.rotation * Quaternion.Euler(rotationOffset) * pos;
+        pos = Quaternion.Inverse(Quaternion.Euler(rotationOffset) * transform.rotation) * pos;
 
         //Check if position is valid and not out of bounds unless hitCondition is true.
         float x = pos.x / (bounds.x / 2);

@@ -501,9 +501,17 @@ public class TvTests
         Aim(-0.25f, 1);
         Aim(2, 1);
         Assert.Equal(new[] { "axis(-0.50, 0.50)(-0.50, 0.50)", "down(-0.50, 0.50)", "up", "axis(0.25, 0.00)(0.75, -0.50)", "down(0.25, 0.00)", "up", "up" }, heard);
+        events.transform.rotation = Quaternion.Euler(0, 0, 90);
+        events.BuildPlane(Vector3.zero, new Vector2(2, 1), Vector3.zero);
+        Aim(0, 1.5f);
+        Assert.Equal(-0.5f, events.CurrentAxis.x, 2);
+        events.transform.rotation = Quaternion.identity;
+        events.BuildPlane(Vector3.zero, new Vector2(2, 1), new Vector3(0, 30, 0));
+        Aim(0.5f, 1);
+        Assert.Equal(-0.58f, events.CurrentAxis.x, 2);
         Scene.Press(rig.right, Grip, false);
         Aim(0, 1);
-        Assert.Equal(7, heard.Count);
+        Assert.Equal(13, heard.Count);
     }
 
     [Theory]
