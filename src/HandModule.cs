@@ -250,9 +250,19 @@ public class HandModule : MonoBehaviour, MelvoLor.Utilities.IHandIdentifier
     /// </summary>
     private void StopCrawling()
     {
-        // Resets the per-crawl flags so the next InitializeCrawl starts from a clean state.
+        // Resets the per-crawl flags and timers so the next InitializeCrawl starts from a clean
+        // state.
         handBelowFloor = false;
         justStartedCrawl = false;
+        if (forceContinueCrawlCoroutine != null)
+        {
+            StopCoroutine(forceContinueCrawlCoroutine);
+        }
+        if (delayedStopCoroutine != null)
+        {
+            StopCoroutine(delayedStopCoroutine);
+            delayedStopCoroutine = null;
+        }
         if (crawlCoroutine != null)
         {
             StopCoroutine(crawlCoroutine);

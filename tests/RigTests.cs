@@ -171,6 +171,13 @@ public class RigTests
         Host.Frame();
         Assert.Equal(0.05f, left.crawlDelta, 3);
         Assert.Equal(0f, right.crawlDelta);
+        foreach (float y in new[] { -0.3f, 0.2f, -0.02f })
+        {
+            rig.left.transform.localPosition = new Vector3(-0.25f, y, 0.36f);
+            Host.Frame();
+        }
+        for (int i = 0; i < 30; i++, Host.Frame())
+            Assert.True(left.CrawlingOnHand);
     }
 
     [Fact]
