@@ -24,7 +24,7 @@ public class ParticlePouring : MonoBehaviour
 		// Pours once forwardTrans sits more than pourDistance below this object's pivot.
 		if (forwardTrans.position.y + pourDistance < transform.position.y)
 		{
-			if (sfx_AudioClip != null)
+			if (sfx_AudioClip != null && !currentBool)
 			{
 				sfx_AudioSource.clip = sfx_AudioClip;
 				sfx_AudioSource.pitch = UnityEngine.Random.Range(minPitch, maxPitch);

@@ -431,6 +431,8 @@ public class ReactionTests
         Assert.True(p.particle.emission.enabled && p.particle_col.emission.enabled);
         Assert.True(p.sfx_AudioSource.isPlaying);
         Assert.InRange(p.sfx_AudioSource.pitch, 0.9f, 1.1f);
+        Host.Run(0.1f);
+        Assert.Single(p.sfx_AudioSource.Played);
         rig.right.transform.rotation = Quaternion.identity;
         Host.Frame();
         Assert.False(p.particle.emission.enabled || p.particle_col.emission.enabled);
