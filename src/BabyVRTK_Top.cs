@@ -54,7 +54,7 @@ public class BabyVRTK_Top : VRTK_InteractableObject {
                 // returns to the parent origin.
                 transform.rotation = child.transform.rotation;
                 child.transform.position = transform.position;
-                child.transform.rotation = new Quaternion(0, 0, 0, 0);
+                child.transform.localRotation = Quaternion.identity;
             }
         }
     }
@@ -65,12 +65,11 @@ public class BabyVRTK_Top : VRTK_InteractableObject {
         grabbed = true;
         
         GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
-        // An all-zero quaternion is the marker this class uses for a child that has already been
-        // reset.
-        if(!child.transform.rotation.Equals(new Quaternion(0,0,0,0))) {
+        // An identity local rotation marks a child that has already been reset.
+        if(!child.transform.localRotation.Equals(Quaternion.identity)) {
             transform.rotation = child.transform.rotation;
             child.transform.position = transform.position;
-            child.transform.rotation = new Quaternion(0,0,0,0);
+            child.transform.localRotation = Quaternion.identity;
         }
     }
 
