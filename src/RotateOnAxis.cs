@@ -46,31 +46,30 @@ public class RotateOnAxis : MonoBehaviour
     {
         if (spinning)
         {
-            // The interpolation factor comes from Time.time, which keeps growing, so it goes past
-            // 1 and snaps straight to the target.
-            transform.localRotation = Quaternion.Slerp(transform.localRotation, tempRotation, Time.time * rotationSpeed);
+            // Each frame turns a share of the remaining way toward the target.
+            transform.localRotation = Quaternion.Slerp(transform.localRotation, tempRotation, Time.deltaTime * rotationSpeed);
             if (rotateX == 1)
             {
-                // Only the first flagged axis among X, Y and Z is checked for stopping.
-                if (transform.localRotation.x <= randomAngle)
+                // The spin stops within 0.1 degrees of the target and settles on it.
+                if (Quaternion.Angle(transform.localRotation, tempRotation) < 0.1f)
                 {
-                    transform.localRotation = new Quaternion(transform.localRotation.x - minAngle, 0, 0, 0);
+                    transform.localRotation = tempRotation;
                     spinning = false;
                 }
             }
             else if (rotateY == 1)
             {
-                if (transform.localRotation.y <= randomAngle)
+                if (Quaternion.Angle(transform.localRotation, tempRotation) < 0.1f)
                 {
-                    transform.localRotation = new Quaternion(0, transform.localRotation.y - minAngle, 0, 0);
+                    transform.localRotation = tempRotation;
                     spinning = false;
                 }
             }
             else if (rotateZ == 1)
             {
-                if (transform.localRotation.z <= randomAngle)
+                if (Quaternion.Angle(transform.localRotation, tempRotation) < 0.1f)
                 {
-                    transform.localRotation = new Quaternion(0, 0, transform.localRotation.z - minAngle, 0);
+                    transform.localRotation = tempRotation;
                     spinning = false;
                 }
             }

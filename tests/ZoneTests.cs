@@ -192,7 +192,7 @@ public class ZoneTests
         toy.animName = "Pull";
         toy.rotateOnAxis = spinner;
         go.SetActive(true);
-        Host.Run(1f);
+        Host.Run(10f);
         float first = spinner.randomAngle;
         Assert.InRange(first, -2160f, -1800f);
         Assert.True(Quaternion.Angle(Quaternion.Euler(0, 0, first), arrow.transform.localRotation) < 0.01f);
@@ -200,9 +200,13 @@ public class ZoneTests
         Scene.Reach(rig.right, go.transform.position);
         Scene.Press(rig.right, VRTK_ControllerEvents.ButtonAlias.TriggerPress);
         Assert.Equal("Pull", toy.anim.CurrentState);
+        Quaternion before = arrow.transform.localRotation;
         Host.SendMessage(go, "SpinArrow");
         Host.Frame();
         Assert.NotEqual(first, spinner.randomAngle);
+        Assert.Equal(0.98f * Quaternion.Angle(before, spinner.tempRotation), Quaternion.Angle(arrow.transform.localRotation, spinner.tempRotation), 1);
+        Host.Run(10f);
+        Assert.Equal(spinner.tempRotation, arrow.transform.localRotation);
         Assert.InRange(spinner.randomAngle, -2160f, -1800f);
         Assert.True(Quaternion.Angle(Quaternion.Euler(0, 0, spinner.randomAngle), arrow.transform.localRotation) < 0.01f);
     }
@@ -559,7 +563,7 @@ public class ZoneTests
         spinner.rotateY = y;
         spinner.rotateZ = z;
         arrow.SetActive(true);
-        Host.Run(1f);
+        Host.Run(10f);
         float angle = spinner.randomAngle;
         Assert.True(Quaternion.Angle(Quaternion.Euler(x * angle, y * angle, z * angle), arrow.transform.localRotation) < 0.01f);
     }
