@@ -25,14 +25,13 @@ public class AnimReverse : MonoBehaviour
             // Needs an Animator float named Speed used as a state speed multiplier; -1 plays the
             // state in reverse.
             anim.SetFloat("Speed", reverseSpeed);
+            StopAllCoroutines();
             StartCoroutine(DelaySpeed());
         }
     }
     private IEnumerator DelaySpeed()
     {
         yield return new WaitForSeconds(reverseTime);
-        // Each entry starts its own coroutine, so overlapping entries can restore normal speed
-        // early.
         anim.SetFloat("Speed", 1);
     }
 }

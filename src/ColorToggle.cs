@@ -9,6 +9,7 @@ public class ColorToggle : MonoBehaviour
     public List<GameObject> validPages = new List<GameObject>();
     public GameObject wallTip;
     public GameObject bookTip;
+    private int pagesInside;
 
     void Start()
     {
@@ -19,6 +20,7 @@ public class ColorToggle : MonoBehaviour
     {
         if (validPages.Contains(other.gameObject))
         {
+            pagesInside++;
             wallTip.SetActive(false);
             bookTip.SetActive(true);
         }
@@ -26,9 +28,11 @@ public class ColorToggle : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        // Only listed pages restore the wall hint; other colliders leaving have no effect.
-        if (validPages.Contains(other.gameObject))
+        // The wall hint comes back when the last listed page inside leaves; other colliders
+        // leaving have no effect.
+        if (validPages.Contains(other.gameObject) && --pagesInside <= 0)
         {
+            pagesInside = 0;
             wallTip.SetActive(true);
             bookTip.SetActive(false);
         }

@@ -59,6 +59,7 @@ public class DashBack : MonoBehaviour
 
     private void OnDisable()
     {
+        StopAllCoroutines();
         if (VRTKDeviceInfo.IsUsingOculusTouch)
         {
             eventsLeft.TouchpadAxisChanged -= OnOculusAxisChanged;
@@ -89,14 +90,14 @@ public class DashBack : MonoBehaviour
         {
             return;
         }
-        // Oculus sticks report continuous axis changes, so axisLock allows one dash per push; any
-        // later change while locked clears the lock.
+        // Oculus sticks report continuous axis changes, so axisLock allows one dash per push; the
+        // lock clears once the stick comes back from the push.
         if (e.touchpadAxis.y < -threshhold && !axisLock)
         {
             axisLock = true;
             StartDash();
         }
-        else if (axisLock)
+        else if (axisLock && e.touchpadAxis.y >= -threshhold)
         {
             axisLock = false;
         }

@@ -81,7 +81,7 @@ public class ElectricObject : MonoBehaviour
                 {
                     hasPlayed = true;
                 }
-                ParticalEvent(true);
+                ParticalEvent(toggle);
             }
         }
     }

@@ -41,6 +41,10 @@ public class ForceObject : MonoBehaviour
         {
             //Only fire while attached to the checked parent Transform.
             rb.AddForce(forceVector * forcePower);
+            if (fireClip != null)
+            {
+                PlayFireAudio();
+            }
         }     
     }
 

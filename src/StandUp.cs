@@ -81,6 +81,7 @@ public class StandUp : MonoBehaviour
 
     private void OnDisable()
     {
+        StopAllCoroutines();
         if (VRTKDeviceInfo.IsUsingOculusTouch)
         {
             controllLeft.TouchpadAxisChanged -= OnOculusAxisChanged;

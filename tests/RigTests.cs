@@ -574,7 +574,7 @@ public class RigTests
         Axis(rig.left, 0.1f, -0.95f);
         Assert.False(crawl.isDashing);
         Axis(rig.left, 0, -0.9f);
-        Assert.True(crawl.isDashing);
+        Assert.False(crawl.isDashing);
         Axis(rig.right, 0, 0.9f);
         Axis(rig.right, 0.1f, 0.95f);
         Assert.True(crawl.isStanding);
