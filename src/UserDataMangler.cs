@@ -29,8 +29,7 @@ public class UserDataMangler : MonoBehaviour
 	{
 		// In a build this resolves inside the data folder. The Resources folder must already exist
 		// or Directory.GetFiles throws.
-		string localPath = Application.dataPath + "/Resources/";
-		return localPath;
+		return Application.dataPath + "/Resources/";
 	}
 	public void SaveUserAchievement(string id, string name, string type, int value)
 	{
