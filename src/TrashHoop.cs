@@ -25,7 +25,7 @@ public class TrashHoop : MonoBehaviour {
     {
         // This fires only while the count is exactly 25. It runs every frame, so the object is
         // reactivated for as long as the count stays 25.
-        if(numberOfBaskets == 25f)
+        if(numberOfBaskets == 25)
         {
             Make25Shots();
         }
