@@ -14,7 +14,7 @@ public class SetupPaperballs : MonoBehaviour
 		{
 			// Each call adds another ActiveObject, so running Init twice duplicates the
 			// components.
-			ActiveObject _activeObject = paperballs[i].AddComponent<ActiveObject>();
+			paperballs[i].AddComponent<ActiveObject>();
 		}
 	}
 
