@@ -9,7 +9,7 @@ public class ParticlePouring : MonoBehaviour
 	public AudioClip sfx_AudioClip;
 	public float pourDistance = .1f;
 
-	bool currentBool;
+	bool isPouring;
 	public float minPitch = 1;
 	public float maxPitch = 1;
 	// Start is called before the first frame update
@@ -24,7 +24,7 @@ public class ParticlePouring : MonoBehaviour
 		// Pours once forwardTrans sits more than pourDistance below this object's pivot.
 		if (forwardTrans.position.y + pourDistance < transform.position.y)
 		{
-			if (sfx_AudioClip != null && !currentBool)
+			if (sfx_AudioClip != null && !isPouring)
 			{
 				sfx_AudioSource.clip = sfx_AudioClip;
 				sfx_AudioSource.pitch = UnityEngine.Random.Range(minPitch, maxPitch);
@@ -39,11 +39,11 @@ public class ParticlePouring : MonoBehaviour
 	}
 	void ToggleParticles(bool toggle)
 	{
-		// Emission is touched only on a change. currentBool starts false, so emission must start
+		// Emission is touched only on a change. isPouring starts false, so emission must start
 		// disabled or it stays on until the first pour.
-		if (toggle != currentBool)
+		if (toggle != isPouring)
 		{
-			currentBool = toggle;
+			isPouring = toggle;
 
 			var emission = particle.emission;
 			var emission_col = particle_col.emission;
