@@ -37,10 +37,10 @@ public class PooledGrabbables : MonoBehaviour
         {
             currentPooled = 0;
         }
-        MultiStageToggle temp = pooledGrabbables[currentPooled].GetComponent<MultiStageToggle>();
-        if (temp != null)
+        MultiStageToggle stageToggle = pooledGrabbables[currentPooled].GetComponent<MultiStageToggle>();
+        if (stageToggle != null)
         {
-            temp.ResetStages();
+            stageToggle.ResetStages();
         }
         pooledMesh = pooledGrabbables[currentPooled].GetComponent<MeshRenderer>();
         if (pooledMesh == null)
