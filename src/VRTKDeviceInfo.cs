@@ -42,10 +42,10 @@ public static class VRTKDeviceInfo
         get
         {
             // Null while VRTK has no play area transform.
-            Transform camera = VRTK_DeviceFinder.PlayAreaTransform();
-            if (camera == null)
+            Transform playArea = VRTK_DeviceFinder.PlayAreaTransform();
+            if (playArea == null)
                 return null;
-            return camera.gameObject;
+            return playArea.gameObject;
         }
     }
 
