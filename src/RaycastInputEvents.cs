@@ -136,8 +136,8 @@ public class RaycastInputEvents : MonoBehaviour {
         }
 
         //Hit so get the point from the raycast
-        Vector3 hitLocal = ray.GetPoint(distance);
-        Vector3 pos = hitLocal - (transform.position + centerOffset);
+        Vector3 hitPoint = ray.GetPoint(distance);
+        Vector3 pos = hitPoint - (transform.position + centerOffset);
         // Turns the offset back by rotationOffset and then the transform's rotation, giving
         // panel-space x and y.
         pos = Quaternion.Inverse(Quaternion.Euler(rotationOffset) * transform.rotation) * pos;
