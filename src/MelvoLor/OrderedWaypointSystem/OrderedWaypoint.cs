@@ -41,7 +41,7 @@ namespace MelvoLor.OrderedWaypointSystem
 
         #region Properties
         protected int NumDetections { get { return detectedObjects.Count; } }
-        protected virtual Collider Collider { get { return GetComponent<Collider>() as Collider; } }
+        protected virtual Collider Collider { get { return GetComponent<Collider>(); } }
         #endregion //Properties
 
         #region Functions

@@ -17,7 +17,7 @@ namespace MelvoLor.OrderedWaypointSystem.Waypoints
         #endregion
 
         #region Properties
-        protected override Collider Collider { get { return GetComponent<SphereCollider>() as Collider; } }
+        protected override Collider Collider { get { return GetComponent<SphereCollider>(); } }
         #endregion
 
         #region Functions
