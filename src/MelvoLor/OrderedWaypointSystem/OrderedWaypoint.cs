@@ -258,9 +258,7 @@ namespace MelvoLor.OrderedWaypointSystem
             Vector3 oldPos = GetPosition(index);
             // This is displacement per physics step, not units per second. Only its direction is
             // used.
-            Vector3 vel = t.position - oldPos;
-
-            return vel;
+            return t.position - oldPos;
         }
 
         //Function used to see if the velocity is within the Waypoints allowed angle.
