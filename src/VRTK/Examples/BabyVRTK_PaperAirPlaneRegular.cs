@@ -84,14 +84,14 @@ namespace VRTK.Examples
                 if (paperGlider)
                 {
                     base.transform.RotateAround(base.transform.position, new Vector3(-base.transform.right.x, -base.transform.right.y, -base.transform.right.z), 200f * Time.deltaTime);
-                    float single = base.transform.rotation.eulerAngles.x;
+                    float tiltAngle = base.transform.rotation.eulerAngles.x;
                     // Folds the Euler angle into -180..180 so that a nose tilt of 350 reads as
                     // -10.
-                    while (single > 180f)
+                    while (tiltAngle > 180f)
                     {
-                        single -= 360f;
+                        tiltAngle -= 360f;
                     }
-                    if (!tilted && single < -10f && single > -180f)
+                    if (!tilted && tiltAngle < -10f && tiltAngle > -180f)
                     {
                         // Each tilted step trims 0.1 off the glide speed, capped so that at least
                         // 1.5 of throwForce always remains.
@@ -111,12 +111,12 @@ namespace VRTK.Examples
             {
                 // Hand speed in units per second, measured from frame-to-frame movement while
                 // held.
-                float single1 = (base.transform.position - lastPosition).magnitude / Time.deltaTime;
+                float speed = (base.transform.position - lastPosition).magnitude / Time.deltaTime;
                 // A frame with no movement keeps the previous speed, so pausing just before
                 // release does not zero the throw.
-                if (single1 != 0f)
+                if (speed != 0f)
                 {
-                    throwForce = single1;
+                    throwForce = speed;
                 }
                 lastPosition = base.transform.position;
             }
