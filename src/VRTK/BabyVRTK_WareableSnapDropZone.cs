@@ -64,8 +64,8 @@ namespace VRTK
 
             // Every IEquippable in the snapped object's hierarchy is told, not only the root.
             var equippables = e.snappedObject.GetComponentsInChildren<IEquippable>();
-            foreach (var count in equippables)
-                count.OnEquipped();
+            foreach (var equippable in equippables)
+                equippable.OnEquipped();
         }
 
         public override void OnObjectUnsnappedFromDropZone(SnapDropZoneEventArgs e)
@@ -93,8 +93,8 @@ namespace VRTK
             //CUSTOM SNAP CODE
             {
                 var equippables = e.snappedObject.GetComponentsInChildren<IEquippable>();
-                foreach (var count in equippables)
-                    count.OnUnequipped();
+                foreach (var equippable in equippables)
+                    equippable.OnUnequipped();
             }
         }
     }
