@@ -42,7 +42,7 @@ namespace VRTK.Examples
         private void Start()
         {
             rb = base.gameObject.GetComponent<Rigidbody>();
-            if ((paperGlider ? false : !toyPlane))
+            if (!paperGlider && !toyPlane)
             {
                 paperPlane = true;
             }
@@ -53,7 +53,7 @@ namespace VRTK.Examples
             base.FixedUpdate();
             // Flight code runs only after a release whose scaled hand speed exceeds 0.5; a gentle
             // drop just falls under normal gravity.
-            if ((!thrown ? false : throwForce > 0.5f))
+            if (thrown && throwForce > 0.5f)
             {
                 if (achievment != null)
                 {
