@@ -41,7 +41,7 @@ namespace MelvoLor.OrderedWaypointSystem
 
         #region Properties
         protected int NumDetections { get { return detectedObjects.Count; } }
-        protected virtual Collider Collider { get { return GetComponent<Collider>() as Collider; } }
+        protected virtual Collider Collider { get { return GetComponent<Collider>(); } }
         #endregion //Properties
 
         #region Functions
@@ -258,9 +258,7 @@ namespace MelvoLor.OrderedWaypointSystem
             Vector3 oldPos = GetPosition(index);
             // This is displacement per physics step, not units per second. Only its direction is
             // used.
-            Vector3 vel = t.position - oldPos;
-
-            return vel;
+            return t.position - oldPos;
         }
 
         //Function used to see if the velocity is within the Waypoints allowed angle.
