@@ -33,8 +33,6 @@ public class GameBase : MonoBehaviour {
     /// </summary>
     public void RestartGame()
     {
-        Vector3 startpos = transform.position;
-
         Level2.SetActive(true);
         Level1.SetActive(true);
         Level3.SetActive(false);
